@@ -19,7 +19,7 @@ namespace CalnoVik.Configuration
 	{
 		/// <summary>
 		/// Defaults the file to the entry assembly's path plus the extension, for example
-		/// run.exe.DraraRel next to run.exe.
+		/// run.exe.VMConfig next to run.exe.
 		/// </summary>
 		public XmlSettingsParser() : this(Assembly.GetEntryAssembly().Location + "." + FileExtension)
 		{
@@ -299,7 +299,7 @@ namespace CalnoVik.Configuration
 			}
 		}
 				
-		public const string FileExtension = "DraraRel";
+		public const string FileExtension = "VMConfig";
 		private const string rootXPath = "//configuration/vmSettings";		
 		private string filename;
 	}
