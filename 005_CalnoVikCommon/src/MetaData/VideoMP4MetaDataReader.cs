@@ -37,7 +37,7 @@ namespace CalnoVik.Common.MetaData
                     count++;
                 }
                 // Any byte outside the printable range rejects the whole title.
-                valid = tBytes[i] > 32 && tBytes[i] < 166;
+                valid = tBytes[i] >= 32 && tBytes[i] < 166;
                 if (!valid) break;
             }
             // At least half of the bytes must be letters, digits or spaces to accept the title.
