@@ -2205,6 +2205,7 @@ namespace CalnoVik.Configuration.UI
 					this.clientUserAgentKeyword.Text = values[1];
 					this.clientFriendlyName.Text = values[2];
 					this.clientUserAgentKeyword.ForeColor = Color.Black;
+					this.clientFriendlyName.ForeColor = Color.Black;
 					this.populatingClients = false;
 				}
 			}
@@ -3309,6 +3310,7 @@ namespace CalnoVik.Configuration.UI
 		/// </summary>
 		private void LoadConfigurationsCurrentClient()
 		{
+			bool populating = this.populatingClients;
 			this.populatingClients = true;
 
 			// clear the initial values
@@ -3350,7 +3352,7 @@ namespace CalnoVik.Configuration.UI
 			this.clientName.Enabled = this.currentClient.Text.ToLower() != "default";
 			this.clientUserAgentKeyword.Enabled = this.currentClient.Text.ToLower() != "default";
 
-			this.populatingClients = false;
+			this.populatingClients = populating;
 		}
 
 		/// <summary>
@@ -3534,6 +3536,7 @@ namespace CalnoVik.Configuration.UI
 								break;
 							}
 						}
+						this.currentClientName = this.clientName.Text;
 					}
 					this.SaveConfigurationsCurrentClientInfo(settings);
 					found = true;
@@ -3693,6 +3696,7 @@ namespace CalnoVik.Configuration.UI
 		{
 			this.SetSettingValue(this.clientName, clientSettings, "name");
 			this.SetSettingValue(this.clientUserAgentKeyword, clientSettings, "userAgentKeyword");
+			this.SetSettingValue(this.clientFriendlyName, clientSettings, "friendlyName");
 			this.SetSettingValue(this.clientWidth, clientSettings, "width");
 			this.SetSettingValue(this.clientHeight, clientSettings, "height");
 			this.SetSettingValue(this.clientActiveTheme, clientSettings, "defaultTheme");

@@ -16,17 +16,6 @@ using System.Windows.Forms;
 namespace IXRANEX.Configuration.UI
 {
 	/// <summary>
-	/// Each entry field's Tag holds one of these: None requires a non-empty value, Path an existing
-	/// directory, File an existing file.
-	/// </summary>
-	public enum ValidationTypes
-	{
-		None = 0,
-		Path = 1,
-		File = 2
-	};
-
-	/// <summary>
 	/// Dialog that collects a list of named values.
 	/// </summary>
 	public class ItemDialog : System.Windows.Forms.Form

@@ -26,9 +26,9 @@ using System.Windows.Forms;
 using System.ServiceProcess;
 using System.Drawing.Drawing2D;
 
-using IXRANEX.Configuration;
+using CalnoVik.Configuration;
 using IXRANEX.Configuration.UI;
-using IXRANEX.Licensing;
+using CalnoVik.Licensing;
 
 #endregion
 
@@ -2950,7 +2950,7 @@ namespace IXRANEX.Configuration.UI
 
 			foreach (string item in vmaidFileTypes.Items)
 			{
-				Settings newSetting = new IXRANEX.Configuration.Settings("requiredType");
+				Settings newSetting = new CalnoVik.Configuration.Settings("requiredType");
 				newSetting.Add("fileType", item);
 				list.Add(newSetting);
 			}
