@@ -52,14 +52,14 @@ namespace CalnoVik.Scripting
         protected void ExtractParts()
         {
             attributes = new NameValueCollection();
-            Regex regexCommand = new Regex("<vm:(\\S*)\\b");
+            Regex regexCommand = new Regex("<vm:(\\w*)\\b");
             Match commandMatch = regexCommand.Match(text);
             // With no opening vm tag, or no matching close, Body stays null and Attributes stays
             // empty.
             if (commandMatch.Success)
             {
                 string typeName = commandMatch.Groups[1].Value;
-                // The tag name is inserted into the pattern without escaping. The body is matched
+                // The tag name (word characters only) is inserted into the pattern. The body is matched
                 // lazily up to the first closing tag with the same name. Group 2 repeats once per
                 // attribute chunk.
                 Regex regEx = new Regex("<vm:(<%typeName%>)(\\s*\\S*=\\\".*\\\")*\\s*>([\\s\\S]*?)</vm:<%typeName%>>".Replace("<%typeName%>", typeName));

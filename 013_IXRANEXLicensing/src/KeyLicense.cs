@@ -3,7 +3,7 @@ using System.Security.Permissions;
 using System.ComponentModel;
 using System.Runtime.Serialization.Formatters;
 
-namespace IXRANEX.Licensing
+namespace CalnoVik.Licensing
 {
 	/// <summary>
 	/// Represents a License that encapsulates a framework-presentable license if one exists.
@@ -46,13 +46,13 @@ namespace IXRANEX.Licensing
 			switch (key.Substring(2, 1))
 			{
 				case "A": // Site Addon
-					licenseType = LicenseType.AddOn;
+					licenseType = LicenseType.SiteLicense;
 					break;
 				case "S": // Single User Full
 					licenseType = LicenseType.FullSingleUser;
 					break;
 				case "M": // Multi User Full
-					licenseType = LicenseType.FullGroup;
+					licenseType = LicenseType.MultiUserLicense;
 					break;
 				case "T": // Third Party Runtime
 					licenseType = LicenseType.ThirdParty;

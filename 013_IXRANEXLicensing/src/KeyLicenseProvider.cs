@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.ComponentModel;
 
-namespace IXRANEX.Licensing
+namespace CalnoVik.Licensing
 {
 	/// <summary>
 	/// Provides an implementation of a <see cref="System.ComponentModel.LicenseProvider"/> derived class

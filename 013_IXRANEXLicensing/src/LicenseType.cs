@@ -1,7 +1,7 @@
 using System.Security.Permissions;
 using System.Runtime.Serialization.Formatters;
 
-namespace IXRANEX.Licensing
+namespace CalnoVik.Licensing
 {
 	/// <summary>
 	/// The different types of licenses recognized. Each should have an implicit value assigned, but permit the type to
@@ -10,10 +10,10 @@ namespace IXRANEX.Licensing
 	/// </summary>
 	public enum LicenseType
 	{
-		AddOn = 0,
+		SiteLicense = 0,
 		Basic = 1,
 		FullSingleUser = 2,
-		FullGroup = 3,
+		MultiUserLicense = 3,
 		ThirdParty = 4,
 	}
 }

@@ -3,7 +3,7 @@ using System.Security.Permissions;
 using System.ComponentModel;
 using System.Runtime.Serialization.Formatters;
 
-namespace IXRANEX.Licensing
+namespace CalnoVik.Licensing
 {
 	[LicenseProvider(typeof(KeyLicenseProvider))]
 	public abstract class LicensedClass : IDisposable

@@ -1,6 +1,6 @@
 using System.Security.Permissions;
 
-namespace IXRANEX.Licensing
+namespace CalnoVik.Licensing
 {
 	public enum Product
 	{

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using System.Security.Cryptography;	// Import all the necessary cryptography classes
 
-namespace IXRANEX.Licensing
+namespace CalnoVik.Licensing
 {
 	/// <summary>
 	/// The SymmetricEncrypter class uses the Data Encryption Standard Algorithm to 
