@@ -473,7 +473,7 @@ namespace CalnoVik.Web
 
             // Append whether we will be keeping the connection open or not
             string connectionHeader = "close";
-            if(context.Request.KeepAlive) connectionHeader = "keep-alive";
+            if(context.Request != null && context.Request.KeepAlive) connectionHeader = "keep-alive";
             header.Append("Connection: " + connectionHeader + "\r\n");
 
             // Append the content range if a range was requested

@@ -1,4 +1,4 @@
-namespace IXRANEX.Web {
+namespace CalnoVik.Web {
 	using System;
 	using System.Collections.Generic;
 	using System.IO;

@@ -1,4 +1,4 @@
-namespace IXRANEX.Web {
+namespace CalnoVik.Web {
 	public enum StatusCode {
 		OK = 200,
 		NoContent = 204,
