@@ -5,7 +5,7 @@ using CalnoVik.Web;
 using System.Web;
 using CalnoVik.Configuration;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace CalnoVik.Web.Handlers
 {

@@ -2,7 +2,7 @@ namespace IXRANEX.Web.Handlers
 {
 	using System.IO;
 	
-	public class Current : IXRANEX.Scripting.Current
+	public class Current : CalnoVik.Scripting.Current
 	{
 		private DirectoryInfo	directory = null;
 		private FileInfo			file = null;

@@ -1,7 +1,8 @@
 namespace IXRANEX.Web.Handlers
 {
 	using System.IO;
-  using IXRANEX.Scripting;
+  using CalnoVik.Scripting;
+  using CalnoVik.Web;
 
   internal class EmbeddedComment : EmbeddedTextItem
   {

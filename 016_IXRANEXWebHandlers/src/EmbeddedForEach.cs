@@ -3,8 +3,9 @@ namespace IXRANEX.Web.Handlers
 	using System;
 	using System.IO;
 	using System.Reflection;
-	using IXRANEX.Common;
-  using IXRANEX.Scripting;
+	using CalnoVik.Common;
+  using CalnoVik.Scripting;
+  using CalnoVik.Web;
 
   internal class EmbeddedForEach : EmbeddedTextItem
   {
@@ -17,8 +18,8 @@ namespace IXRANEX.Web.Handlers
     {
 			string type = this.attributes["type"];
 			type = type.Substring(0, 1).ToUpper() + type.Substring(1);
-			Assembly commonAssembly = Assembly.Load("IXRANEX.Common");
-			FileSystemDetail fileSystemDetail = (FileSystemDetail)commonAssembly.CreateInstance("IXRANEX.Common." + type + "Detail", false, BindingFlags.CreateInstance, null, new object[] {processFolder}, null, null);
+			Assembly commonAssembly = Assembly.Load("CalnoVik.Common");
+			FileSystemDetail fileSystemDetail = (FileSystemDetail)commonAssembly.CreateInstance("CalnoVik.Common." + type + "Detail", false, BindingFlags.CreateInstance, null, new object[] {processFolder}, null, null);
 			string pattern = "*.*";
 			if (this.Attributes["pattern"] != null)
 			{

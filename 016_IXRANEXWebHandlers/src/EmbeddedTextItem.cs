@@ -2,8 +2,9 @@ namespace IXRANEX.Web.Handlers
 {
 	using System.Collections.Specialized;
 	using System.IO;
-	using IXRANEX.Common;
-  using IXRANEX.Scripting;
+	using CalnoVik.Common;
+  using CalnoVik.Scripting;
+  using CalnoVik.Web;
 
   internal abstract class EmbeddedTextItem : ScriptSection
   {

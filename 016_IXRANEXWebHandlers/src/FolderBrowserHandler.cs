@@ -3,8 +3,9 @@ namespace IXRANEX.Web.Handlers
 	using System.IO;
 	using System.Reflection;
 	using System.Text;
-	using IXRANEX.Configuration;
-	using IXRANEX.Scripting;
+	using CalnoVik.Configuration;
+	using CalnoVik.Scripting;
+	using CalnoVik.Web;
 	
 	public class FolderBrowserHandler : CustomWebHandler
 	{
@@ -30,7 +31,7 @@ namespace IXRANEX.Web.Handlers
 			}
 
 			this.current = new Current(themeName);
-			this.context.ScriptingEngine.CreateGlobalItem("Current", this.current, false);
+			this.context.ScriptingEngine.CreateGlobalItem("Current", this.current);
 
 			WebFileInfo file = this.context.Request.RequestedFile;
 			this.ProcessTemplate(new DirectoryInfo(this.context.Server.HtmlDecode(file.LocalFolder)));
@@ -46,8 +47,8 @@ namespace IXRANEX.Web.Handlers
 			template.GetScripts(scriptText);
 			scriptText.Append("end module");
 
-			this.context.ScriptingEngine.CreateCodeItem("ScriptItem").SourceText = scriptText.ToString();
-			this.context.ScriptingEngine.Compile(true);
+			this.context.ScriptingEngine.CreateCodeItem(scriptText.ToString());
+			this.context.ScriptingEngine.Compile();
 
 			int position = 0;
 			foreach (EmbeddedTextItem embeddedTextItem in template.EmbeddedItems)

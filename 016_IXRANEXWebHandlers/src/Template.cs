@@ -6,8 +6,9 @@ namespace IXRANEX.Web.Handlers
 	using System.Reflection;
 	using System.Text;
 	using System.Text.RegularExpressions;
-	using IXRANEX.Common;
-	using IXRANEX.Scripting;
+	using CalnoVik.Common;
+	using CalnoVik.Scripting;
+	using CalnoVik.Web;
 
 	internal class Template
 	{
@@ -111,7 +112,7 @@ namespace IXRANEX.Web.Handlers
 			int matchPosition = 0;
 			for (; match.Success; match = match.NextMatch())
 			{
-				string filename = FileObject.GetRelativeFilename(path, match.Groups["Filename"].Value.Trim());
+				string filename = FileObject.GetRelativeFilename(path, path, match.Groups["Filename"].Value.Trim());
 				string filenameText = FileObject.GetFileText(filename);
 
 				replacedText += inputText.Substring(matchPosition, match.Index - matchPosition) + filenameText;

@@ -1,5 +1,6 @@
 using System;
-using IXRANEX.Common;
+using CalnoVik.Common;
+using CalnoVik.Web;
 
 namespace IXRANEX.Web.Handlers
 {

@@ -5,6 +5,7 @@
  */
 using System;
 using System.IO;
+using CalnoVik.Web;
 
 namespace IXRANEX.Web.Handlers {
 
@@ -18,7 +19,7 @@ namespace IXRANEX.Web.Handlers {
 		/// <param name="settingsManager">Configuration settings.</param>
 		/// <param name="definition">Definition of the WebHandler.</param>
 		public PlaylistBuilder(HttpContext context,
-								IXRANEX.Configuration.SettingsManager settingsManager,
+								CalnoVik.Configuration.SettingsManager settingsManager,
 								CustomHandlerDefinition definition) : base(context,
 																			settingsManager,
 																			definition)
@@ -35,7 +36,7 @@ namespace IXRANEX.Web.Handlers {
 				ifModifiedSince = Convert.ToDateTime(context.Request.ServerVariables["Last-Modified"]);
 			}
 
-			IXRANEX.Common.FileSystemDetail dir = new IXRANEX.Common.DirectoryDetail(new DirectoryInfo(context.Request.RequestedFile.LocalFolder));
+			CalnoVik.Common.FileSystemDetail dir = new CalnoVik.Common.DirectoryDetail(new DirectoryInfo(context.Request.RequestedFile.LocalFolder));
 			if (!dir.HasChanged(ifModifiedSince,true))
 			{
 				context.Response.StatusCode = StatusCode.NotModified;

@@ -1,7 +1,8 @@
 using System;
 using System.Xml;
 using System.IO;
-using IXRANEX.Common;
+using CalnoVik.Common;
+using CalnoVik.Web;
 
 namespace IXRANEX.Web.Handlers
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
-using IXRANEX.Common;
+using CalnoVik.Common;
+using CalnoVik.Web;
 
 namespace IXRANEX.Web.Handlers
 {

@@ -6,15 +6,14 @@
 using System;
 using System.IO;
 using System.Reflection;
-using IXRANEX.Common;
-using IXRANEX.Configuration;
-using IXRANEX.Web;
+using CalnoVik.Common;
+using CalnoVik.Configuration;
+using CalnoVik.Web;
 using IXRANEX.Web.Handlers;
-using IXRANEX.Web.HttpInterpretation;
 
 namespace IXRANEX.Web.Handlers {
 	public class RssBuilder : CustomWebHandler {
-		public RssBuilder(HttpContext context, IXRANEX.Configuration.SettingsManager settingsManager, CustomHandlerDefinition definition) : base(context, settingsManager, definition) {
+		public RssBuilder(HttpContext context, CalnoVik.Configuration.SettingsManager settingsManager, CustomHandlerDefinition definition) : base(context, settingsManager, definition) {
 		}
 		public override void ProcessRequest() {
 			System.DateTime ifModifiedSince = System.DateTime.MinValue;

@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Web;
+using CalnoVik.Web;
 
 #endregion
 
@@ -17,7 +18,7 @@ namespace IXRANEX.Web.Handlers
         private int maxWidth;
         private int maxHeight;
 
-        public ImageProcessor(HttpContext context, IXRANEX.Configuration.SettingsManager settingsManager, CustomHandlerDefinition definition)
+        public ImageProcessor(HttpContext context, CalnoVik.Configuration.SettingsManager settingsManager, CustomHandlerDefinition definition)
             : base(context, settingsManager, definition)
         {
             maxWidth = this.context.Request.ClientSettings.MaxWidth;

@@ -2,10 +2,11 @@
 
 using System;
 using System.IO;
-using IXRANEX.Common;
-using ICSharpCode.SharpZipLib.Checksums;
+using CalnoVik.Common;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Configuration;
+using CalnoVik.Web;
 
 #endregion
 
@@ -17,7 +18,7 @@ namespace IXRANEX.Web.Handlers
         protected System.IO.DirectoryInfo root;
         protected string name;
 
-        public ZipCreator(HttpContext context, IXRANEX.Configuration.SettingsManager settingsManager, CustomHandlerDefinition definition)
+        public ZipCreator(HttpContext context, CalnoVik.Configuration.SettingsManager settingsManager, CustomHandlerDefinition definition)
             : base(context, settingsManager, definition)
         {
             root = new System.IO.DirectoryInfo(this.context.Request.RequestedFile.LocalFolder);

@@ -6,6 +6,7 @@ using CalnoVik.Web;
 namespace CalnoVik.Locura {
 	public partial class WebService : ServiceBase {
 		private System.ComponentModel.Container			components = null;
+		private WebServer			webServer;
 		//---------------------------------------------------------------------
 		public WebService() {
 			InitializeComponent();

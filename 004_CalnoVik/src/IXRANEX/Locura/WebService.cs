@@ -9,7 +9,7 @@ namespace IXRANEX.Locura
 {
     using System.ComponentModel;
     using System.ServiceProcess;
-    using IXRANEX.Web;
+    using CalnoVik.Web;
 
     /// <summary>
     /// Server service
