@@ -159,6 +159,7 @@ namespace CalnoVik.Web
                     scriptingEngine = new ScriptingEngine();
                     scriptingEngine.CreateReference("CalnoVik.Configuration.dll");
                     scriptingEngine.CreateReference("CalnoVik.Web.dll");
+                    scriptingEngine.CreateReference("CalnoVik.Scripting.dll");
                     scriptingEngine.CreateGlobalItem("Request", request);
                     scriptingEngine.CreateGlobalItem("Response", response);
                     scriptingEngine.CreateGlobalItem("Server", server);

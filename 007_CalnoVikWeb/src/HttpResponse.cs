@@ -44,7 +44,7 @@ namespace CalnoVik.Web
         #region Status
 
         private StatusCode statusCode = StatusCode.OK;
-        private string defaultHttpVersion = "HTTP 1.1";
+        private string defaultHttpVersion = "HTTP/1.1";
         #endregion
 
         #endregion

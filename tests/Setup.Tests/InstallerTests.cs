@@ -9,7 +9,6 @@ using Xunit;
 
 // Runs CalnoVik.Setup's installer through the InstallUtil stand-in (stubs/InstallHost) on a copy of
 // the settings file in a temporary folder; a background thread answers each dialog it opens.
-// settings.VMConfig is a fixture in the installer's form until a settings file ships with the service.
 public class InstallerTests : IDisposable
 {
 	static readonly string Bin = Path.GetDirectoryName(typeof(InstallerTests).Assembly.Location);

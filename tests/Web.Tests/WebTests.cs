@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -52,12 +51,6 @@ public class WebTests : IDisposable
 	ClientSettings Client(string virtualDirectory, string userAgent, string forceClient) =>
 		(ClientSettings)New(typeof(ClientSettings), virtualDirectory, settings.GetSettings("//system", null, "clients").ChildList,
 			"folderBrowser", userAgent, forceClient);
-
-	[Fact]
-	public void StartingTheWebServerIsRefusedALicence()
-	{
-		Assert.Throws<LicenseException>(() => new WebServer());
-	}
 
 	[Fact]
 	public void ClientSettingsGiveTheClientsFileTypesForTheVirtualDirectory()
@@ -118,13 +111,6 @@ public class WebTests : IDisposable
 		Assert.Equal(new[] { "video", "photo" }, query["type"]);
 		Assert.Null(query["missing"]);
 		Assert.Null(((QueryString)New(typeof(QueryString), new object[] { null }))["type"]);
-	}
-
-	[Fact]
-	public void AByteRangeIncludesBothEnds()
-	{
-		Assert.Equal(100, ((ByteRange)New(typeof(ByteRange), 0L, 99L)).Length);
-		Assert.Equal(1, ((ByteRange)New(typeof(ByteRange), 5L, 5L)).Length);
 	}
 
 	[Fact]

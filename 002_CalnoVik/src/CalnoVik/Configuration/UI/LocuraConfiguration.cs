@@ -2196,8 +2196,8 @@ namespace CalnoVik.Configuration.UI
 					this.populatingClients = true;
 					this.currentClient.Items.Add(values[0]);
 					// Selecting the new entry raises SelectedIndexChanged, which loads the Default
-					// values because no node has this name. The lines after it overwrite the name
-					// and keyword in black, so the new client is not shown as Default.
+					// values because no node has this name. The lines after it overwrite the name,
+					// keyword and friendly name in black, so the new client is not shown as Default.
 					this.currentClient.SelectedIndex = this.currentClient.Items.IndexOf(values[0]);
 					this.currentClientName = values[0];
 					this.clientName.Text = values[0];
