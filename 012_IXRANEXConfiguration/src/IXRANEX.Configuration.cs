@@ -90,7 +90,7 @@ namespace IXRANEX.Configuration
 				string[] customAllKeys = customTranslations.AllKeys;
 
 				foreach (string key in customAllKeys)
-					Add(key, customTranslations[key]);
+					Set(key, customTranslations[key]);
 			}
 		}
 
@@ -120,6 +120,7 @@ namespace IXRANEX.Configuration
 	{
 		public const string FileExtension = "VMConfig";
 		private string filename = null;
+		private SettingsManager settingsManager = null;
 		private const string rootXPath = "//configuration/vmSettings";
 
 		public XmlSettingsParser() : this(Assembly.GetEntryAssembly().Location + "." + FileExtension)
@@ -134,11 +135,12 @@ namespace IXRANEX.Configuration
 		#region ISettingsParser Members
 		public SettingsList ReadSettings()
 		{
-			return ReadSettings(null, null);
+			return ReadSettings(new SettingsManager(), null);
 		}
 
 		public SettingsList ReadSettings(SettingsManager settingsManager, SettingChangedEventHandler eventHandler)
 		{
+			this.settingsManager = settingsManager;
 			XmlNodeList rootNodeList = GetRootXmlNodeList(settingsManager.Environment);
 
 			SettingsList settingsList = null;
@@ -153,7 +155,7 @@ namespace IXRANEX.Configuration
 
 		public void WriteSettings()
 		{
-			WriteSettings(null);
+			WriteSettings(this.settingsManager);
 		}
 
 		public void WriteSettings(SettingsManager settingsManager)

@@ -98,12 +98,13 @@ namespace IXRANEX.Configuration {
                 if (!rawValue) { value = this.translator.TranslateValue( value ); }
                 result = ConvertValue( value, conversionType, defaultValue != null, indexerType, indexerValue );
                 // A range check runs only when either bound is nonzero, and then both bounds
-                // apply; 0 and 0 means no range.
-                if (minValue != 0 || maxValue != 0) { ValidateRange( result, conversionType, minValue, maxValue, defaultValue != null, indexerType, indexerValue ); }
+                // apply; 0 and 0 means no range. An out-of-range value is dropped so the default
+                // applies.
+                if (result != null && (minValue != 0 || maxValue != 0) && !ValidateRange( result, conversionType, minValue, maxValue, defaultValue != null, indexerType, indexerValue )) { result = null; }
             }
-            // The default is used whenever the result is still null, whether the value was missing
-            // or failed to convert. A string default is translated like a stored value unless
-            // rawValue is set, and other defaults are returned unchanged.
+            // The default is used whenever the result is still null, whether the value was missing,
+            // failed to convert or was out of range. A string default is translated like a stored
+            // value unless rawValue is set, and other defaults are returned unchanged.
             if (result == null && defaultValue != null) {
                 if (rawValue || defaultValue.GetType() != Type.GetType("System.String")) {
                     result = defaultValue;
@@ -120,7 +121,7 @@ namespace IXRANEX.Configuration {
         private bool ValidateRange( object value, Type conversionType, double minValue, double maxValue, bool defaultExists, string indexerType, string indexerValue ) {
             bool valid = true;
             string valueRange = null;
-            switch (conversionType.FullName) {
+            switch ((conversionType == null) ? "System.String" : conversionType.FullName) {
                 case "System.String":
                     if (((string)value).Length < minValue) {
                         valueRange = "has less than the required " + minValue.ToString() + " character(s).";
@@ -201,7 +202,7 @@ namespace IXRANEX.Configuration {
         }
         public SettingsList ChildList {
             set {
-                if (this.childList == null) { throw new Exception("The child SettingsList for Settings " + name + " cannot be null."); }
+                if (value == null) { throw new Exception("The child SettingsList for Settings " + name + " cannot be null."); }
                 // The event fires before the assignment, with the new list as the current one and
                 // the existing list as previous, so handlers see both while the old list is still
                 // in place.
