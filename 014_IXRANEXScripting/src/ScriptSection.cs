@@ -21,7 +21,7 @@ namespace IXRANEX.Scripting {
 		}
 
 		protected void ExtractParts() {
-			string expression = @"<vm:(\S*)\b";
+			string expression = @"<vm:(\w*)\b";
 			attributes = new NameValueCollection();
 			Regex regex = new Regex( expression);
 			Match match = regex.Match( text);

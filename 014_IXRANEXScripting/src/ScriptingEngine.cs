@@ -129,6 +129,7 @@ namespace IXRANEX.Scripting {
 		public void Compile( bool revokeCache) {
 			if ( revokeCache)
 				engine.RevokeCache();
+			this.scriptingErrors = null;
 			if ( engine.Compile()) {
 				engine.Run();
 			}
