@@ -138,12 +138,21 @@ namespace IXRANEX.Web
 		private void SetRequestData()
 		{
 			// Create a receive buffer
-			byte[] bytes = new byte[context.Socket.Available];
+			byte[] bytes = new byte[4096];
+			char[] chars = new char[4096];
+			Decoder decoder = Encoding.UTF8.GetDecoder();
+			int received = 1;
 
-			context.Socket.Receive(bytes, bytes.Length, SocketFlags.None);
+			data = "";
+
+			// Receive until the blank line that ends the request header has arrived.
+			while( received > 0 && data.IndexOf("\r\n\r\n") == -1 )
+			{
+				received = context.Socket.Receive(bytes, bytes.Length, SocketFlags.None);
+				data += new string(chars, 0, decoder.GetChars(bytes, 0, received, chars, 0));
+			}
 
 			remoteIP	= context.Socket.RemoteEndPoint;
-			data		= Encoding.UTF8.GetString(bytes); 
 
 			requestMethod = data.Substring(0, data.IndexOf(" "));
 		}

@@ -88,13 +88,19 @@ namespace IXRANEX.Web
 			{
 				string		rangeString		= context.Request.ServerVariables["Range"];
 				
-				string[]	first			= rangeString.Split('-');
+				// Only the first range of a list is served.
+				string[]	first			= rangeString.Split(',')[0].Split('-');
 
 				first[0] = first[0].Substring(6);
 
 				int			lastByte		= length - 1;
 
-				if( first[1].Length != 0 )
+				if( first[0].Length == 0 )
+				{
+					// A suffix range (bytes=-n) asks for the last n bytes.
+					first[0] = Math.Max(0, length - Convert.ToInt32(first[1])).ToString();
+				}
+				else if( first[1].Length != 0 )
 				{
 					lastByte = Convert.ToInt32(first[1]);
 				}
@@ -257,7 +263,7 @@ namespace IXRANEX.Web
 			if( range.Length != contentLength )
 			{
 				statusCode		= StatusCode.PartialContent;
-				rangeHeader		= "Content-Range: bytes=" + range.FirstByte + "-" + range.LastByte + "/" + range.Length + "\r\n";
+				rangeHeader		= "Content-Range: bytes " + range.FirstByte + "-" + range.LastByte + "/" + contentLength + "\r\n";
 			}
 
 			string			httpVersion			= defaultHttpVersion;
@@ -275,7 +281,7 @@ namespace IXRANEX.Web
 	
 			string			connection		= "close";
 
-			if( context.Request.KeepAlive )
+			if( context.Request != null && context.Request.KeepAlive )
 			{
 				connection									= "keep-alive";
 			}
@@ -289,7 +295,7 @@ namespace IXRANEX.Web
 
 			if( contentLength > -1 )
 			{
-				builder.Append("Content-Length: " + contentLength + "\r\n");
+				builder.Append("Content-Length: " + range.Length + "\r\n");
 			}
 
 			string[]		headers				= additionalHeaders.AllKeys;
@@ -434,7 +440,8 @@ namespace IXRANEX.Web
 		{
 			this.statusCode		= statusCode;
 
-			FileStream			fileStream	= GetFileStream( GetErrorFilename() );
+			// A missing error page is not opened, as GetFileStream would report it with WriteError again.
+			FileStream			fileStream	= File.Exists( GetErrorFilename() ) ? GetFileStream( GetErrorFilename() ) : null;
 
 			if( fileStream != null )
 			{
@@ -453,7 +460,7 @@ namespace IXRANEX.Web
 					text = text.Replace("<!-- Extra Message -->", additionalInfo);
 				}
 
-				int					length	= text.Length;
+				int					length	= Encoding.UTF8.GetByteCount( text );
 
 				SendHeader( "text/html", length );
 				SendData( Encoding.UTF8.GetBytes( text ) );
@@ -497,7 +504,7 @@ namespace IXRANEX.Web
 					AppendHeader("Last-Modified", info.LastWriteTime.ToString("r"));
 					AppendHeader("ETag", context.Server.GenerateETag( info.FullName ));
 
-					SendHeader(GetContentType(filename), range.Length);
+					SendHeader(GetContentType(filename), (int) fileStream.Length);
 
 					while( sendResult )
 					{
@@ -521,9 +528,9 @@ namespace IXRANEX.Web
 							}
 						}
 					}
-		
-					fileStream.Close();
 				}
+
+				fileStream.Close();
 			}
 			
 			context.Server.LogConnection();

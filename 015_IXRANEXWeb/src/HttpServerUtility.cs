@@ -146,12 +146,18 @@ namespace IXRANEX.Web
 
 			while( index != -1 )
 			{
-				if( index + 2 < s.Length )
+				if( Uri.IsHexEncoding( s, index ) )
 				{
-					int				val			= int.Parse( s.Substring(index + 1, 2), NumberStyles.HexNumber );
-					byte[]			bytes		= new byte[] {(byte) val};
+					// Decode a run of escapes together, as one character may take several UTF-8 bytes.
+					int				end			= index;
+					MemoryStream	bytes		= new MemoryStream();
 
-					s = s.Replace( s.Substring(index, 3), Encoding.UTF8.GetString(bytes) );
+					while( Uri.IsHexEncoding( s, end ) )
+					{
+						bytes.WriteByte( (byte) Uri.HexUnescape( s, ref end ) );
+					}
+
+					s = s.Replace( s.Substring(index, end - index), Encoding.UTF8.GetString(bytes.ToArray()) );
 				}
 				
 				index = s.IndexOf("%", index + 1);

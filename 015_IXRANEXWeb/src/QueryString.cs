@@ -55,6 +55,11 @@ namespace IXRANEX.Web
 		
 				foreach( string parameter in parameters )
 				{
+					if( parameter.Length == 0 )
+					{
+						continue;
+					}
+
 					string[]	pieces		= parameter.Split('=');
 
 					if( !h.ContainsKey( pieces[0] ) )
@@ -62,7 +67,7 @@ namespace IXRANEX.Web
 						h.Add( pieces[0], new ArrayList() );
 					}
 
-					((ArrayList) h[pieces[0]]).Add( pieces[1] );
+					((ArrayList) h[pieces[0]]).Add( (pieces.Length > 1) ? pieces[1] : "" );
 				}
 				
 				ArrayList		keys		= new ArrayList(h.Keys);

@@ -57,7 +57,7 @@ namespace CalnoVik.Web {
 				if(dotIndex > -1) {
 					this.extension = url.Substring(dotIndex + 1);
 					this.title = url.Substring(0, dotIndex);
-				} else {
+				} else if(url.Length > 0) {
 					this.title = url;
 				}
 			}

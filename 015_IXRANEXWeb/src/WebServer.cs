@@ -101,6 +101,8 @@ namespace IXRANEX.Web {
 				tcp.Connect(Dns.Resolve(Environment.MachineName).AddressList[0],port);
 				
 				listenThread.Join(5000);
+				tcp.Close();
+				listener.Stop();
 			} catch {
 			}
 		}
@@ -118,7 +120,7 @@ namespace IXRANEX.Web {
 		public const int MaxConcurrentConnectionsSingleUser = 1;
 		public const int MaxConcurrentConnectionsMultipleUser = 5;
 
-		private static bool runServer = true;
+		private bool runServer = true;
 
 		private HttpConnectionManager connectionManager;
 
