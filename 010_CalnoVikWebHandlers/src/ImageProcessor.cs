@@ -32,13 +32,13 @@ namespace CalnoVik.Web.Handlers
             int width = (int)(maxWidth * .8);
             if (context.Request.QueryString["width"] != null)
             {
-                width = Convert.ToInt32(context.Request.QueryString["width"][0]);
+                width = Math.Min(Convert.ToInt32(context.Request.QueryString["width"][0]), maxWidth);
             }
 
             int height = (int)(maxHeight * .8);
             if (context.Request.QueryString["height"] != null)
             {
-                height = Convert.ToInt32(context.Request.QueryString["height"][0]);
+                height = Math.Min(Convert.ToInt32(context.Request.QueryString["height"][0]), maxHeight);
             }
 
             string folder = context.Server.HtmlDecode(context.Request.RequestedFile.LocalFolder);
@@ -80,13 +80,14 @@ namespace CalnoVik.Web.Handlers
         private void SendImage(string filename, int width, int height)
         {
             double ratio;
-            System.Drawing.Image original = System.Drawing.Image.FromFile(filename);
-            ratio = (double)width / original.Width;
-            if (((double)height / original.Height) < ratio) ratio = (double)height / original.Height;
-            ratio *= 100;
+            using (System.Drawing.Image original = System.Drawing.Image.FromFile(filename))
+            {
+                ratio = (double)width / original.Width;
+                if (((double)height / original.Height) < ratio) ratio = (double)height / original.Height;
+                ratio *= 100;
 
-            SendImage(original, ratio);
-            original.Dispose();
+                SendImage(original, ratio);
+            }
         }
 
         private void SendImage(System.Drawing.Image original, double percent)
@@ -101,9 +102,8 @@ namespace CalnoVik.Web.Handlers
 
         private void SendImage(string filename, double percent)
         {
-            System.Drawing.Image original = System.Drawing.Image.FromFile(filename);
-            SendImage(original, percent);
-            original.Dispose();
+            using (System.Drawing.Image original = System.Drawing.Image.FromFile(filename))
+                SendImage(original, percent);
         }
 
         public bool ThumbnailCallback()

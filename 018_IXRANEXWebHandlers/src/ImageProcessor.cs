@@ -3,7 +3,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Web;
 using CalnoVik.Web;
 
 #endregion
@@ -37,13 +36,13 @@ namespace IXRANEX.Web.Handlers
             int width = (int)(maxWidth * 0.8);
             if (context.Request.QueryString["width"] != null)
             {
-                width = Convert.ToInt32(context.Request.QueryString["width"][0]);
+                width = Math.Min(Convert.ToInt32(context.Request.QueryString["width"][0]), maxWidth);
             }
 
             int height = (int)(maxHeight * 0.8);
             if (context.Request.QueryString["height"] != null)
             {
-                height = Convert.ToInt32(context.Request.QueryString["height"][0]);
+                height = Math.Min(Convert.ToInt32(context.Request.QueryString["height"][0]), maxHeight);
             }
 
             string imgFolder = context.Server.HtmlDecode(context.Request.RequestedFile.LocalFolder);
@@ -81,17 +80,17 @@ namespace IXRANEX.Web.Handlers
 
         private void SendImage(string filename, int width, int height)
         {
-            Image original = Image.FromFile(filename);
-
-            double scaleFactor = (double)width / (double)original.Width;
-            if (((double)height / (double)original.Height) < scaleFactor)
+            using (Image original = Image.FromFile(filename))
             {
-                scaleFactor = (double)height / (double)original.Height;
-            }
-            scaleFactor *= 100;
+                double scaleFactor = (double)width / (double)original.Width;
+                if (((double)height / (double)original.Height) < scaleFactor)
+                {
+                    scaleFactor = (double)height / (double)original.Height;
+                }
+                scaleFactor *= 100;
 
-            SendImage(original, scaleFactor);
-            original.Dispose();
+                SendImage(original, scaleFactor);
+            }
         }
 
         private void SendImage(Image original, double percent)
@@ -111,10 +110,10 @@ namespace IXRANEX.Web.Handlers
 
         private void SendImage(string filename, double percent)
         {
-            Image original = Image.FromFile(filename);
-
-            SendImage(original, percent);
-            original.Dispose();
+            using (Image original = Image.FromFile(filename))
+            {
+                SendImage(original, percent);
+            }
         }
 
         public bool ThumbnailCallback()
