@@ -5,7 +5,7 @@ using CalnoVik.Web;
 using System.Web;
 using CalnoVik.Configuration;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksum;
+using ICSharpCode.SharpZipLib.Core;
 
 namespace CalnoVik.Web.Handlers
 {
@@ -45,34 +45,28 @@ namespace CalnoVik.Web.Handlers
         // Zip files
         public static void CompressZip(Stream outputStream, FileSystemInfo[] files, ZipFilePathInfoType pathInfoType, string basePath)
         {
-            Crc32 crc = new Crc32();
             ZipOutputStream zipOutputStream = new ZipOutputStream(outputStream);
             zipOutputStream.SetLevel(6);
 
             foreach (FileSystemInfo file in files)
             {
-                FileStream fileStream = File.OpenRead(file.FullName);
-                byte[] buffer = new byte[fileStream.Length];
-                fileStream.Read(buffer, 0, buffer.Length);
+                using (FileStream fileStream = File.OpenRead(file.FullName))
+                {
+                    string path = file.FullName;
 
-                string path = file.FullName;
+                    if (pathInfoType == ZipFilePathInfoType.NoPath)
+                        path = file.Name;
+                    else if (pathInfoType == ZipFilePathInfoType.RelativePath && basePath != null)
+                        path = path.Substring(basePath.Length);
 
-                if (pathInfoType == ZipFilePathInfoType.NoPath)
-                    path = file.Name;
-                else if (pathInfoType == ZipFilePathInfoType.RelativePath && basePath != null)
-                    path = path.Substring(basePath.Length);
+                    ZipEntry entry = new ZipEntry(path);
+                    entry.DateTime = DateTime.Now;
+                    entry.Size = fileStream.Length;
 
-                ZipEntry entry = new ZipEntry(path);
-                entry.DateTime = DateTime.Now;
-                entry.Size = fileStream.Length;
-                fileStream.Close();
-
-                crc.Reset();
-                crc.Update(buffer);
-                entry.Crc = crc.Value;
-
-                zipOutputStream.PutNextEntry(entry);
-                zipOutputStream.Write(buffer, 0, buffer.Length);
+                    // The file is copied in chunks, and the zip stream works out the CRC as it goes.
+                    zipOutputStream.PutNextEntry(entry);
+                    StreamUtils.Copy(fileStream, zipOutputStream, new byte[4096]);
+                }
             }
             zipOutputStream.Finish();
         }

@@ -3,7 +3,7 @@
 using System;
 using System.IO;
 using CalnoVik.Common;
-using ICSharpCode.SharpZipLib.Checksum;
+using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Configuration;
 using CalnoVik.Web;
@@ -49,53 +49,44 @@ namespace IXRANEX.Web.Handlers
 
         public static void CompressZip(System.IO.Stream outputStream, System.IO.FileSystemInfo[] files, ZipFilePathInfoType pathInfoType, String basePath)
         {
-            Crc32 objCrc32 = new Crc32();
             ZipOutputStream outStream = new ZipOutputStream(outputStream);
 
             outStream.SetLevel(6); // 0 - store only to 9 - means best compression
 
             foreach (FileSystemInfo f in files)
             {
-                FileStream fs = System.IO.File.OpenRead(f.FullName);
-                byte[] buffer = new byte[fs.Length];
-                fs.Read(buffer, 0, buffer.Length);
-                String
-                    name = f.FullName;
-
-                switch (pathInfoType)
+                using (FileStream fs = System.IO.File.OpenRead(f.FullName))
                 {
-                    case ZipFilePathInfoType.NoPath:
-                        name = f.Name;
-                        break;
-                    case ZipFilePathInfoType.RelativePath:
-                    case ZipFilePathInfoType.FullPath:
-                    default:
-                        if ((pathInfoType == ZipFilePathInfoType.RelativePath) && (basePath != null))
-                        {
-                            name = name.Substring(basePath.Length);
-                        }
-                        break;
+                    String
+                        name = f.FullName;
+
+                    switch (pathInfoType)
+                    {
+                        case ZipFilePathInfoType.NoPath:
+                            name = f.Name;
+                            break;
+                        case ZipFilePathInfoType.RelativePath:
+                        case ZipFilePathInfoType.FullPath:
+                        default:
+                            if ((pathInfoType == ZipFilePathInfoType.RelativePath) && (basePath != null))
+                            {
+                                name = name.Substring(basePath.Length);
+                            }
+                            break;
+                    }
+
+                    ZipEntry entry = new ZipEntry(name);
+                    entry.DateTime = DateTime.Now;
+
+                    // set Size, because the information about the size
+                    // should be stored in the header; the crc is worked out
+                    // by the zip stream while the file is copied in chunks.
+                    entry.Size = fs.Length;
+
+                    outStream.PutNextEntry(entry);
+
+                    StreamUtils.Copy(fs, outStream, new byte[4096]);
                 }
-
-                ZipEntry entry = new ZipEntry(name);
-                entry.DateTime = DateTime.Now;
-
-                // set Size and the crc, because the information
-                // about the size and crc should be stored in the header
-                // if it is not set it is automatically written in the footer.
-                // (in this case size == crc == -1 in the header)
-                // Some ZIP programs have problems with zip files that don't store
-                // the size and crc in the header.
-                entry.Size = fs.Length;
-                fs.Close();
-
-                objCrc32.Reset();
-                objCrc32.Update(buffer);
-                entry.Crc = objCrc32.Value;
-
-                outStream.PutNextEntry(entry);
-
-                outStream.Write(buffer, 0, buffer.Length);
             }
 
             outStream.Finish();
