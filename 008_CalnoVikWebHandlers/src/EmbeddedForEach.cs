@@ -25,8 +25,8 @@ namespace CalnoVik.Web.Handlers
 			if (filePatterns != null)
 				fsos = fileDetail.GetFileSystemObjects(filePatterns);
 
-			// With no file patterns, fsos stays null and ProcessForEach reads its Length.
-			if ((filePatterns == null) || fsos.Length > 0)
+			// With no file patterns nothing matches, so nothing is listed, as with an empty folder.
+			if (fsos != null && fsos.Length > 0)
 				ProcessForEach(processFolder, context, fsos);
 		}
 

@@ -72,9 +72,7 @@ namespace CalnoVik.Web.Handlers
 					offset += embeddedItem.Text.Length;
 				}
 
-				// The check uses offset + 1, so a single trailing character after the last item is
-				// not written.
-				if (offset + 1 < template.MainBody.Length)
+				if (offset < template.MainBody.Length)
 					context.Response.Write(template.MainBody.Substring(offset));
 			}
 
