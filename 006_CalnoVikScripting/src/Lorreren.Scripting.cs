@@ -168,11 +168,10 @@ namespace CalnoVik.Scripting
 
         #region "CreateScripts"
 
-        protected string CreateMainScripts()
+        protected string[] CreateMainScripts()
         {
-            // Only the first added code item is returned. With no item added, this throws
-            // ArgumentOutOfRangeException.
-            return scripts[0];
+            // Every added code item is returned, in the order added, each as its own source.
+            return scripts.ToArray();
         }
 
         protected string CreatePublicComponentScript(string name, string componentStub, string itemStub)
@@ -191,9 +190,9 @@ namespace CalnoVik.Scripting
         public string[] GetScripts()
         {
             List<string> result = new List<string>();
-            // The order matters. The main script comes first, then the MiddleMan class with its
+            // The order matters. The main scripts come first, then the MiddleMan class with its
             // setters, then the GlobalObjects module whose fields those setters assign.
-            result.Add(CreateMainScripts());
+            result.AddRange(CreateMainScripts());
             result.Add(CreatePublicComponentScript(MiddleManName, ClassStub, SetGlobalStub));
             result.Add(CreatePublicComponentScript(GlobalModuleName, ModuleStub, PublicLineStub));
             return result.ToArray();

@@ -79,7 +79,7 @@ namespace CalnoVik.Web
                     defaultClientSettings = clientSettings;
                 }
                 else if ((overrideClient == null && (clientSettings["userAgentKeyword"] != null
-                    && userAgent.IndexOf(clientSettings["userAgentKeyword"]) > -1))
+                    && userAgent != null && userAgent.IndexOf(clientSettings["userAgentKeyword"]) > -1))
                     || (overrideClient != null && clientSettings["name"] != null
                     && clientSettings["name"] == overrideClient))
                 {
@@ -189,7 +189,6 @@ namespace CalnoVik.Web
                     if (settings.Name == "customHandlers")
                     {
                         SetValuesForHandler(settings.ChildList, handler);
-                        break;
                     }
                     else if (settings.Name == "fileTypes")
                     {

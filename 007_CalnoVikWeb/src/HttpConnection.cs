@@ -15,7 +15,9 @@ namespace CalnoVik.Web
 
     private KeyLicense appLicense;
     private ClientConnections connections;
-    private DateTime lastConnected = DateTime.MinValue;
+    //A new connection counts from its acceptance, so it is not timed out
+    //before its first request arrives.
+    private DateTime lastConnected = DateTime.Now;
     private string queryID;
     private string scriptingFileType;
     private Socket socket;
@@ -143,7 +145,13 @@ namespace CalnoVik.Web
 
     public void Close()
     {
-      this.socket.Shutdown(SocketShutdown.Both);
+      //The peer may have gone, or the response may have closed the socket
+      //already; either way the socket is still closed.
+      try
+      {
+        this.socket.Shutdown(SocketShutdown.Both);
+      }
+      catch {}
       try
       {
         this.socket.Close();
@@ -159,15 +167,19 @@ namespace CalnoVik.Web
     {
       ClientConnection currentConnection = null;
       string clientIPAddress = ((IPEndPoint) this.socket.RemoteEndPoint).Address.ToString();
-      if (this.connections.ContainsKey(clientIPAddress))
+      //The table is shared by all worker threads: check and add as one step.
+      lock (this.connections)
       {
-        currentConnection = this.connections[clientIPAddress];
-      }
-      else
-      {
-        currentConnection = 
-          new ClientConnection((IPEndPoint) this.socket.RemoteEndPoint);
-        this.connections.Add(clientIPAddress, currentConnection);
+        if (this.connections.ContainsKey(clientIPAddress))
+        {
+          currentConnection = this.connections[clientIPAddress];
+        }
+        else
+        {
+          currentConnection = 
+            new ClientConnection((IPEndPoint) this.socket.RemoteEndPoint);
+          this.connections.Add(clientIPAddress, currentConnection);
+        }
       }
       return currentConnection;
     }
@@ -335,7 +347,7 @@ namespace CalnoVik.Web
       {
         foreach (string dir in allowedDirs)
         {
-          if (context.Request.RequestedFile.WebFolder.Length > dir.Length)
+          if (context.Request.RequestedFile.WebFolder.Length >= dir.Length)
           {
             valid =
               context.Request.RequestedFile.WebFolder.Substring(0, dir.Length).ToLower() ==

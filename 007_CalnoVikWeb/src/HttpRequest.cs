@@ -144,7 +144,7 @@ namespace CalnoVik.Web
 
       //Find the HTTP version.
       this.httpVersion = 
-        this.data.Substring(this.data.IndexOf("HTTP", 1), 8);
+        this.data.Substring(this.data.IndexOf(" HTTP/") + 1, 8);
 
       //Find the file name and query
       this.requestedFile = 
@@ -189,11 +189,20 @@ namespace CalnoVik.Web
     private void SetRequestData()
     {
       byte[] incomingData;
+      int received;
+      System.IO.MemoryStream request = new System.IO.MemoryStream();
 
-      incomingData = new byte[this.context.Socket.Available];
-      this.context.Socket.Receive(incomingData, incomingData.Length, SocketFlags.None);
+      //The request may arrive in pieces: read until the blank line that ends
+      //the header, or until the client closes the connection.
+      do
+      {
+        incomingData = new byte[Math.Max(this.context.Socket.Available, 1)];
+        received = this.context.Socket.Receive(incomingData, incomingData.Length, SocketFlags.None);
+        request.Write(incomingData, 0, received);
+        this.data = Encoding.UTF8.GetString(request.ToArray());
+      }
+      while (received > 0 && this.data.IndexOf("\r\n\r\n") == -1);
       this.remoteIP = this.context.Socket.RemoteEndPoint;
-      this.data = Encoding.UTF8.GetString(incomingData);
       this.requestMethod = this.data.Substring(0, data.IndexOf(" "));
     }
 
@@ -213,7 +222,7 @@ namespace CalnoVik.Web
         pos = varArray[i].IndexOf(":");
         if (pos > -1)
         {
-          this.serverVariables.Add(varArray[i].Substring(0, pos), varArray[i].Substring(pos + 2, (varArray[i].Length - (pos + 2))));
+          this.serverVariables.Add(varArray[i].Substring(0, pos), varArray[i].Substring(pos + 1).Trim());
         }
       }
     }

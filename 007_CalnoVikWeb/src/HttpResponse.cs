@@ -173,8 +173,10 @@ namespace CalnoVik.Web
         {
             ByteRange byteRange = null;
 
+            // Only a successful response is sent in part
             if(context.Request == null 
-                || context.Request.ServerVariables["Range"] == null)
+                || context.Request.ServerVariables["Range"] == null
+                || (this.statusCode != StatusCode.OK && this.statusCode != StatusCode.PartialContent))
             {
                 byteRange = new ByteRange(0,length - 1);
             }
@@ -182,15 +184,20 @@ namespace CalnoVik.Web
             {
                 string range = context.Request.ServerVariables["Range"];
 
-                // Range should look like:  bytes=value-value
-                // Multiple byte ranges don't appear to be supported at this time.
-                string[] values = range.Split('-');
+                // Range should look like:  bytes=value-value, bytes=value- or bytes=-length
+                // Of multiple byte ranges, only the first is sent.
+                string[] values = range.Split(',')[0].Split('-');
 
                 // Remove bytes= from the value
                 values[0] = values[0].Substring(6);
 
                 long lastByte = length-1;
-                if(values[1].Length > 0)
+                if(values[0].Length == 0)
+                {
+                    // A suffix range asks for the last bytes of the content
+                    values[0] = Math.Max(length - Convert.ToInt64(values[1]), 0).ToString();
+                }
+                else if(values[1].Length > 0)
                 {
                     lastByte = Convert.ToInt64(values[1]);
                 }
@@ -291,13 +298,15 @@ namespace CalnoVik.Web
         private FileStream GetFileStream(string filename)
         {
             FileStream fileStream = null;
+            // A missing or unreadable error page is not answered with another error page
+            bool errorPage = filename == GetErrorFilename();
 
             filename = context.Server.HtmlDecode(filename);
 
             // Verify that the file exists, otherwise send the user the error page
             if(!File.Exists(filename))
             {
-                WriteError(StatusCode.NotFound);
+                if(!errorPage) WriteError(StatusCode.NotFound);
             }
             else
             {
@@ -309,7 +318,7 @@ namespace CalnoVik.Web
                 catch(Exception e)
                 {
                     Publisher.PublishMessage(e);
-                    WriteError(StatusCode.Unauthorized);
+                    if(!errorPage) WriteError(StatusCode.Unauthorized);
                 }
             }
 
@@ -420,7 +429,7 @@ namespace CalnoVik.Web
         /// <param name="contentType">The type of content being sent to the client</param>
         /// <param name="contentLength">The length of the data being sent to the client</param>
         /// <returns>True if the header is successfully sent,otherwise false</returns>
-        private bool SendHeader(string contentType, int contentLength)
+        private bool SendHeader(string contentType, long contentLength)
         {
             return SendData(GetHeader(contentType,contentLength));
         }
@@ -433,14 +442,15 @@ namespace CalnoVik.Web
         /// <param name="contentType">The content type for the header</param>
         /// <param name="contentLength">The length of data to follow the header</param>
         /// <returns>An array of bytes representing an http 1.1 header</returns>
-        private byte[] GetHeader(string contentType, int contentLength)
+        private byte[] GetHeader(string contentType, long contentLength)
         {
             StringBuilder header = new StringBuilder(100);
             ByteRange byteRange = GetByteRange(contentLength);
             string contentRange = null;
 
-            // Did the client request a range?
-            if(context.Request != null && context.Request.ServerVariables["Range"] != null)
+            // Did the client request a range of a successful response of known length?
+            if(this.statusCode == StatusCode.OK && contentLength > -1
+                && context.Request != null && context.Request.ServerVariables["Range"] != null)
             {
                 // Send Partial-Content response
                 this.statusCode = StatusCode.PartialContent;
@@ -479,8 +489,8 @@ namespace CalnoVik.Web
             // Append the content range if a range was requested
             if(contentRange != null) header.Append(contentRange);
 
-            // Append content length, which is the range length if a range was requested
-            if(context.Request != null && context.Request.ServerVariables["Range"] != null)
+            // Append content length, which is the range length if a range is sent
+            if(contentRange != null)
             {
                 header.Append("Content-Length: " + byteRange.Length.ToString() + "\r\n");
             }
@@ -560,8 +570,8 @@ namespace CalnoVik.Web
                 else
                 {
                     SendHeader(contentType,(int)output.Length);
+                    SendData(output);
                 }
-                SendData(output);
             }
 
             if(output != null) output.Flush();
@@ -683,7 +693,7 @@ namespace CalnoVik.Web
             {
                 if(context.Request.RequestMethod == "HEAD")
                 {
-                    SendHeader(GetContentType(filename), (int)fileStream.Length);
+                    SendHeader(GetContentType(filename), fileStream.Length);
                 }
                 else
                 {
@@ -697,7 +707,7 @@ namespace CalnoVik.Web
                     AppendHeader("ETag", "\"" + 
                         context.Server.GenerateETag(fileInfo.FullName) + "\"");
 
-                    SendHeader(GetContentType(filename), (int)fileStream.Length);
+                    SendHeader(GetContentType(filename), fileStream.Length);
                     SendData(fileStream);
                 }
                 fileStream.Close();
@@ -753,7 +763,7 @@ namespace CalnoVik.Web
                             if(section.CallDirectly) context.ScriptingEngine.RunMethod("Function" + section.Sequence.ToString());
                             textStart += section.Text.Length;
                         }
-                        if(textStart + 1 < contentList.Length)
+                        if(textStart < contentList.Length)
                             context.Response.Write(contentList.Substring(textStart));
                     }
                     fileStream.Close();

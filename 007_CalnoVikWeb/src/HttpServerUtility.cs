@@ -138,9 +138,12 @@ namespace CalnoVik.Web
             {
                 foreach(string currentVirtualDirectory in virtualDirs.AllKeys)
                 {
+                    // The name must be a whole folder name: "/photos" is not in "photo"
                     if(path.Length > currentVirtualDirectory.Length
                         && path.Substring(1,currentVirtualDirectory.Length).ToLower()
-                        == currentVirtualDirectory.ToLower())
+                        == currentVirtualDirectory.ToLower()
+                        && (path.Length == currentVirtualDirectory.Length + 1
+                        || path[currentVirtualDirectory.Length + 1] == '/'))
                     {
                         virtualDirectory = currentVirtualDirectory;
                     }
@@ -163,15 +166,15 @@ namespace CalnoVik.Web
             s = System.Web.HttpUtility.HtmlDecode(s);
 
             // Loop to check for any hex values which is not compatible with
-            // the System.Web.HttpUtilty html decoding method
+            // the System.Web.HttpUtilty html decoding method; a percent sign
+            // not followed by two hex digits is kept as it is
             for(int value = s.IndexOf("%"); value != -1; 
                 value = s.IndexOf("%", value+1))
             {
-                if ((value + 2) < s.Length)
+                int intVal;
+                if ((value + 2) < s.Length && int.TryParse(s.Substring(value+1, 2), 
+                    NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out intVal))
                 {
-                    int intVal = int.Parse(s.Substring(value+1, 2), 
-                        NumberStyles.HexNumber);
-
                     byte[] convertedString = new byte[]{(byte)intVal};
 
                     s = s.Replace(s.Substring(value, 3), 

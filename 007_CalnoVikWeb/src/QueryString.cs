@@ -51,18 +51,19 @@ namespace CalnoVik.Web
 
       if (queryString != null)
       {
-        string[] pairs = queryString.Split('&');
+        string[] pairs = queryString.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
 
         Hashtable intermediateResults = new Hashtable(StringComparer.CurrentCultureIgnoreCase);
         string[] args;
         foreach (string s in pairs)
         {
-          args = s.Split('=');
+          //A name without "=" has an empty value; a value may itself hold "=".
+          args = s.Split(new char[] { '=' }, 2);
           if (!intermediateResults.ContainsKey(args[0]))
           {
             intermediateResults.Add(args[0], new ArrayList());
           }
-          ((ArrayList) intermediateResults[args[0]]).Add(args[1]);
+          ((ArrayList) intermediateResults[args[0]]).Add(args.Length > 1 ? args[1] : "");
         }
         ArrayList keys = new ArrayList(intermediateResults.Keys);
         foreach (string key in keys)

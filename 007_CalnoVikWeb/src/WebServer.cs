@@ -16,7 +16,7 @@ namespace CalnoVik.Web
     private TcpListener listener;
     private int port;
     private Thread listenThread;
-    private static bool runServer = true;
+    private volatile bool runServer = true;
     private ClientConnections connections;
     private KeyLicense appLicense;
 
@@ -158,8 +158,8 @@ namespace CalnoVik.Web
       try
       {
         TcpClient client = new TcpClient();
-        client.Connect(
-          Dns.GetHostEntry(Environment.MachineName).AddressList[0], this.port);
+        //The listener takes IPv4 on every address, the loopback one included.
+        client.Connect(IPAddress.Loopback, this.port);
         this.listenThread.Join(5000);
       }
       catch {}

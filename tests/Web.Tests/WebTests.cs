@@ -26,8 +26,8 @@ public class WebTests : IDisposable
 			<customHandlers><customHandler name=""folderBrowser"" selectedTemplate=""default"" /></customHandlers>
 		</client>
 		<client name=""tv"" userAgentKeyword=""Xbox"" friendlyName=""television"" width=""640"">
-			<fileTypes><photo filePattern=""*.jpg"" thumbnailFilePattern=""*.jpg"" /></fileTypes>
 			<customHandlers><customHandler name=""folderBrowser"" selectedTemplate=""big"" /></customHandlers>
+			<fileTypes><photo filePattern=""*.jpg"" thumbnailFilePattern=""*.jpg"" /></fileTypes>
 		</client>
 	</clients>
 </system></vmSettings></configuration>";
@@ -72,6 +72,7 @@ public class WebTests : IDisposable
 		Assert.Equal("big", xbox.CustomHandlerSettings["selectedTemplate"]);
 
 		Assert.Equal("tv", Client("photo", "Mozilla/5.0", "tv").ClientName);
+		Assert.Null(Client("photo", null, null).ClientName);  // a request without User-Agent
 
 		// No file types for the directory (or none asked for): Current is there, without patterns.
 		Assert.Null(Client("video", "Mozilla/5.0", null).FileTypeSettings.Current.FilePatterns);
@@ -111,6 +112,71 @@ public class WebTests : IDisposable
 		Assert.Equal(new[] { "video", "photo" }, query["type"]);
 		Assert.Null(query["missing"]);
 		Assert.Null(((QueryString)New(typeof(QueryString), new object[] { null }))["type"]);
+
+		// A name without a value, a value holding "=", an empty query string.
+		query = (QueryString)New(typeof(QueryString), "download&file=a=b.jpg");
+		Assert.Equal(new[] { "" }, query["download"]);
+		Assert.Equal(new[] { "a=b.jpg" }, query["file"]);
+		Assert.Equal("", ((QueryString)New(typeof(QueryString), "")).GetFullQueryString());
+	}
+
+	HttpConnection Connection(Socket socket, ClientConnections connections) =>
+		(HttpConnection)New(typeof(HttpConnection), settings, socket, connections, new KeyLicense(null));
+
+	[Fact]
+	public void ANewConnectionWaitsForItsRequestAndClosesOnce()
+	{
+		using (SocketPair pair = new SocketPair())
+		{
+			object pool = New(WebType("HttpConnectionPool"));
+			HttpConnectionManager manager = (HttpConnectionManager)New(typeof(HttpConnectionManager), pool);
+			HttpConnection connection = Connection(pair.Server, new ClientConnections(1));
+			pool.GetType().GetMethod("Enqueue").Invoke(pool, new object[] { connection });
+			manager.Start();
+			Thread.Sleep(500);  // the workers look at it several times before the client sends anything
+			bool open = connection.Connected;
+			manager.Stop();
+			Assert.True(open);
+
+			// As after a response that closed the socket itself.
+			pair.Server.Close();
+			connection.Close();
+		}
+	}
+
+	[Fact]
+	public void FirstRequestsFromOneClientOnManyThreadsShareOneEntry()
+	{
+		MethodInfo get = typeof(HttpConnection).GetMethod("GetClientConnection", BindingFlags.NonPublic | BindingFlags.Instance);
+		using (SocketPair one = new SocketPair())
+		using (SocketPair two = new SocketPair())
+		{
+			for (int i = 0; i < 300; i++)
+			{
+				ClientConnections connections = new ClientConnections(1);
+				HttpConnection[] both = { Connection(one.Server, connections), Connection(two.Server, connections) };
+				object[] got = new object[2];
+				Exception[] errors = new Exception[2];
+				Barrier barrier = new Barrier(2);
+				Thread[] threads = new Thread[2];
+				for (int t = 0; t < 2; t++)
+				{
+					int n = t;
+					threads[t] = new Thread(() =>
+					{
+						barrier.SignalAndWait();
+						try { got[n] = get.Invoke(both[n], null); }
+						catch (Exception e) { errors[n] = e; }
+					});
+					threads[t].Start();
+				}
+				foreach (Thread thread in threads)
+					thread.Join();
+				Assert.Equal(new Exception[2], errors);
+				Assert.Same(got[0], got[1]);
+				Assert.Equal(1, connections.Count);
+			}
+		}
 	}
 
 	[Fact]

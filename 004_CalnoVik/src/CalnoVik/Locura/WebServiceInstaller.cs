@@ -40,6 +40,10 @@ namespace CalnoVik.Locura {
 			RegistryKey		regService	= regServices.OpenSubKey(serviceInstaller.ServiceName, true);
 			regService.SetValue("Description", "Provides personal web connectivity for web-based access to "+
 				"various resources.");
+			regService.Close();
+			regServices.Close();
+			regCurrentControlSet.Close();
+			regSystem.Close();
 			// The controller and the registry key share the installer's service name, not the
 			// "Service1" name the service sets for itself.
 			ServiceController	sc		= new ServiceController(serviceInstaller.ServiceName);

@@ -61,6 +61,10 @@ namespace IXRANEX.Locura
             // The second argument opens the key writable, which SetValue needs.
             Microsoft.Win32.RegistryKey serviceKey = servicesKey.OpenSubKey( serviceInstaller.ServiceName, true );
             serviceKey.SetValue( "Description", "Provides personal web connectivity for web-based access to various resources." );
+            serviceKey.Close();
+            servicesKey.Close();
+            ccSet.Close();
+            machineKey.Close();
 
             // Start the new service after install If you don't do this, you'll have to 
             // manually start it on a restart
