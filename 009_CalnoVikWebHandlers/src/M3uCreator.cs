@@ -59,9 +59,9 @@ namespace CalnoVik.Web.Handlers
 				if ( file.Name.Substring(0, 1) != "." )
 				{
 					// The host header and the web folder are joined with the path relative to the
-					// local folder, with backslashes turned into slashes, so "C:\media\a\b.mp3"
-					// under local folder "C:\media" becomes ".../a/b.mp3".
-					string url = "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length)).Replace(@"\", "/");
+					// local folder, URL-encoded with backslashes turned into slashes, so
+					// "C:\media\a\b c.mp3" under local folder "C:\media" becomes ".../a/b%20c.mp3".
+					string url = "http://" + context.Request.ServerVariables["host"] + this.UrlEncodePath(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length));
 					// The title is built but never written, since M3U lines here hold only the
 					// URL.
 					string title = file.Name.Substring(0, file.Name.LastIndexOf("."));

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 
 namespace CalnoVik.Web.Handlers
 {
@@ -12,7 +13,7 @@ namespace CalnoVik.Web.Handlers
 		protected DateTime lastModified;
 		protected string feedName;
 		/// <summary>
-		/// Captured once at construction, so every item in one reply shares this time.
+		/// Captured once at construction.
 		/// </summary>
 		protected DateTime time = DateTime.Now;
 
@@ -24,5 +25,15 @@ namespace CalnoVik.Web.Handlers
 
 		internal abstract void Create();
 		protected abstract void CreateBody();
+
+		/// <summary>
+		/// Turns a web path into the path of a link: backslashes become slashes, and every other
+		/// character a URL path cannot hold becomes %XX in the server's code page, which the
+		/// server's HtmlDecode reads back; "/audio/a b&amp;c.mp3" gives "/audio/a%20b%26c.mp3".
+		/// </summary>
+		protected string UrlEncodePath(string path)
+		{
+			return System.Web.HttpUtility.UrlEncode(path.Replace(@"\", "/"), Encoding.Default).Replace("%2f", "/").Replace("+", "%20");
+		}
 	}
 }

@@ -45,7 +45,7 @@ namespace CalnoVik.Web.Handlers
 			CreateBody();
 			// Headers are added after the body is built because lastModified is only final once
 			// every file was seen; this relies on the response being buffered.
-			context.Response.AppendHeader("Last-Modified", lastModified.ToString("r"));
+			context.Response.AppendHeader("Last-Modified", lastModified.ToUniversalTime().ToString("r"));
 			context.Response.AppendHeader("ETag", "\"" + context.Server.GenerateETag(context.Request.RequestedFile.FullName) + "\"");
 			// Closes channel and then rss, matching the two starts above.
 			output.WriteEndElement();
@@ -56,7 +56,7 @@ namespace CalnoVik.Web.Handlers
 		protected override void CreateBody()
 		{
 			string feedImage = this.GetFeedImage(this.root);
-			string link = "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.Url);
+			string link = "http://" + context.Request.ServerVariables["host"] + this.UrlEncodePath(context.Request.RequestedFile.FullName) + "?" + context.Request.RequestedFile.QueryString;
 			this.CreateHeadingTag(feedName, link, feedName, "en-us", feedImage, feedName, "unknown");
 			// Only the top folder's files are listed here, with the search asking for subfolders
 			// too.
@@ -77,9 +77,7 @@ namespace CalnoVik.Web.Handlers
 					{
 						thumbnailUrl = this.ConvertFilenameToUrl(thumbnailUrl);
 					}
-					// The pubDate argument is passed, but CreateItemTag writes the shared request
-					// time instead.
-					this.CreateItemTag(title, link, description, author, file.CreationTime.ToString("r"), url, context.Server.GetContentType(file.Name), file.Length, thumbnailUrl);
+					this.CreateItemTag(title, link, description, author, file.CreationTime.ToUniversalTime().ToString("r"), url, context.Server.GetContentType(file.Name), file.Length, thumbnailUrl);
 					if ( file.LastWriteTime > lastModified )
 					{
 						lastModified = file.LastWriteTime;
@@ -128,7 +126,7 @@ namespace CalnoVik.Web.Handlers
 			this.CreateStandardElement("link", link);
 			this.CreateStandardElement("description", description);
 			this.CreateStandardElement("author", author);
-			this.CreateStandardElement("pubDate", time.ToString("r"));
+			this.CreateStandardElement("pubDate", pubDate);
 			output.WriteStartElement("enclosure");
 			output.WriteAttributeString("url", enclosureUrl);
 			output.WriteAttributeString("type", enclosureType);
@@ -152,7 +150,7 @@ namespace CalnoVik.Web.Handlers
 
 		protected virtual string ConvertFilenameToUrl(string filename)
 		{
-			return "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.WebFolder + filename.Substring(context.Request.RequestedFile.LocalFolder.Length)).Replace(@"\", "/");
+			return "http://" + context.Request.ServerVariables["host"] + this.UrlEncodePath(context.Request.RequestedFile.WebFolder + filename.Substring(context.Request.RequestedFile.LocalFolder.Length));
 		}
 
 		protected virtual string GetFeedImage(DirectoryInfo searchDir)
@@ -162,14 +160,14 @@ namespace CalnoVik.Web.Handlers
 			FileSystemInfo[] matchingFiles = fileDetail.GetFileSystemObjects(GetFilePatterns(FilePatternType.Thumbnail));
 			if ( matchingFiles.Length > 0 )
 			{
-				imageUrl = "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.WebFolder);
+				imageUrl = "http://" + context.Request.ServerVariables["host"] + this.UrlEncodePath(context.Request.RequestedFile.WebFolder);
 				// When the image comes from a subfolder, that relative path is added before the
 				// file name.
 				if ( searchDir.FullName.Length > root.FullName.Length )
 				{
-					imageUrl += context.Server.HtmlEncode(searchDir.FullName.Substring(root.FullName.Length) + "/");
+					imageUrl += this.UrlEncodePath(searchDir.FullName.Substring(root.FullName.Length) + "/");
 				}
-				imageUrl += matchingFiles[0].Name;
+				imageUrl += this.UrlEncodePath(matchingFiles[0].Name);
 			}
 			else
 			{

@@ -44,7 +44,7 @@ namespace IXRANEX.Web.Handlers
 				FileInfo file = (FileInfo) inf;
 				if (file.Name.Substring(0,1) == ".")
 					continue;
-				string location = "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length)).Replace("\\","/");
+				string location = "http://" + context.Request.ServerVariables["host"] + UrlEncodePath(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length));
 				string name = file.Name.Substring(0, file.Name.LastIndexOf("."));
 				name = name.Replace("_", "-").Replace("-", " - ");
 				output.WriteLine(location);

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using CalnoVik.Common;
 using CalnoVik.Web;
 
@@ -17,5 +18,12 @@ namespace IXRANEX.Web.Handlers
 		}
 		internal abstract void Create();
 		protected abstract void CreateBody();
+		// Turns a web path into the path of a link: backslashes become slashes, and every other
+		// character a URL path cannot hold becomes %XX in the server's code page, which the
+		// server's HtmlDecode reads back; "/audio/a b&c.mp3" gives "/audio/a%20b%26c.mp3".
+		protected string UrlEncodePath(string path)
+		{
+			return System.Web.HttpUtility.UrlEncode(path.Replace(@"\", "/"), Encoding.Default).Replace("%2f", "/").Replace("+", "%20");
+		}
 	}
 }

@@ -35,7 +35,7 @@ namespace IXRANEX.Web.Handlers
 			output.WriteAttributeString("version", "2.0");
 			output.WriteStartElement("channel");
 			CreateBody();
-			context.Response.AppendHeader("Last-Modified", lastModified.ToString("r"));
+			context.Response.AppendHeader("Last-Modified", lastModified.ToUniversalTime().ToString("r"));
 			context.Response.AppendHeader("ETag", context.Server.GenerateETag(context.Request.RequestedFile.FullName));
 			output.WriteEndElement();
 			output.WriteEndElement();
@@ -46,7 +46,7 @@ namespace IXRANEX.Web.Handlers
 		{
 			// Create channel
 			string image = GetFeedImage(root);
-			string link = "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.Url);
+			string link = "http://" + context.Request.ServerVariables["host"] + UrlEncodePath(context.Request.RequestedFile.FullName) + "?" + context.Request.RequestedFile.QueryString;
 			CreateHeadingTag(feedName, link, feedName, "en-us", image, feedName, "unknown");
 			CreateFeedItemTags(root, GetFilePatterns(FilePatternType.File), link);
 		}
@@ -60,10 +60,10 @@ namespace IXRANEX.Web.Handlers
 				if (file.Name.Substring(0,1) == ".")
 					continue;
 				SetProperties(file);
-				string location = "http://" + context.Request.ServerVariables["host"] + context.Server.HtmlEncode(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length)).Replace("\\","/");
+				string location = "http://" + context.Request.ServerVariables["host"] + UrlEncodePath(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length));
 				string name = file.Name.Substring(0, file.Name.LastIndexOf("."));
 				name = name.Replace("_", "-").Replace("-", " - ");
-				CreateItemTag(title, link, description, author, file.CreationTime.ToString("r"), location, context.Server.GetContentType(file.Name));
+				CreateItemTag(title, link, description, author, file.CreationTime.ToUniversalTime().ToString("r"), location, context.Server.GetContentType(file.Name));
 				if (file.LastWriteTime > lastModified)
 					lastModified = file.LastWriteTime;
 			}
@@ -76,10 +76,10 @@ namespace IXRANEX.Web.Handlers
 			FileSystemInfo[] fileSearch = fileFd.GetFileSystemObjects(GetFilePatterns(FilePatternType.Image));
 			if (fileSearch.Length > 0)
 			{
-				img = "http://" + context.Request.ServerVariables["host"] + (context.Server.HtmlEncode(context.Request.RequestedFile.WebFolder));
+				img = "http://" + context.Request.ServerVariables["host"] + (UrlEncodePath(context.Request.RequestedFile.WebFolder));
 				if (searchDir.FullName.Length > root.FullName.Length)
-					img += (context.Server.HtmlEncode(searchDir.FullName.Substring(root.FullName.Length) + "/"));
-				img += fileSearch[0].Name;
+					img += (UrlEncodePath(searchDir.FullName.Substring(root.FullName.Length) + "/"));
+				img += UrlEncodePath(fileSearch[0].Name);
 			}
 			else
 			{
@@ -128,7 +128,7 @@ namespace IXRANEX.Web.Handlers
 			CreateStandardElement("link", link);
 			CreateStandardElement("description", description);
 			CreateStandardElement("author", author);
-			CreateStandardElement("pubDate", time.ToString("r"));
+			CreateStandardElement("pubDate", pubDate);
 			output.WriteStartElement("enclosure");
 			output.WriteAttributeString("url", enclosureUrl);
 			output.WriteAttributeString("type", enclosureType);
