@@ -203,11 +203,13 @@ namespace CalnoVik.Web
             for(int value = s.IndexOf("&#"); value != -1; 
                 value = s.IndexOf("&#", value+1))
             {
-                if ((value + 5) < s.Length)
+                // The number runs to the semicolon: "&#39;" has two digits, "&#233;" three
+                int end = s.IndexOf(";", value);
+                if (end > value + 2)
                 {
-                    s = s.Replace(s.Substring(value, 6), 
+                    s = s.Replace(s.Substring(value, end - value + 1), 
                         "%" + Convert.ToInt32(
-                        s.Substring(value+2,3)).ToString("X"));
+                        s.Substring(value+2, end - value - 2)).ToString("X"));
                 }
             }
 

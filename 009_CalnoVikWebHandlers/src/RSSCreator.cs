@@ -45,7 +45,7 @@ namespace CalnoVik.Web.Handlers
 			CreateBody();
 			// Headers are added after the body is built because lastModified is only final once
 			// every file was seen; this relies on the response being buffered.
-			context.Response.AppendHeader("Last-Modified", lastModified.ToUniversalTime().ToString("r"));
+			context.Response.AppendHeader("Last-Modified", lastModified.ToString("r"));
 			context.Response.AppendHeader("ETag", "\"" + context.Server.GenerateETag(context.Request.RequestedFile.FullName) + "\"");
 			// Closes channel and then rss, matching the two starts above.
 			output.WriteEndElement();

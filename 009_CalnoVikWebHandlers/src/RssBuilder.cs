@@ -17,9 +17,9 @@ namespace CalnoVik.Web.Handlers
 		public override void ProcessRequest()
 		{
 			DateTime lastModified = DateTime.MinValue;
-			if ( this.context.Request.ServerVariables["If-Modified-Since"] != null )
+			if ( this.context.Request.ServerVariables["Last-Modified"] != null )
 			{
-				lastModified = Convert.ToDateTime(this.context.Request.ServerVariables["If-Modified-Since"]);
+				lastModified = Convert.ToDateTime(this.context.Request.ServerVariables["Last-Modified"]);
 			}
 
 			FileSystemDetail detail = new DirectoryDetail(new DirectoryInfo(this.context.Request.RequestedFile.LocalFolder));

@@ -113,7 +113,7 @@ namespace IXRANEX.Web
 		{
 			int pos			= data.IndexOf(" ");
 
-			httpVersion		= data.Substring( data.IndexOf("HTTP", 1), 8 );
+			httpVersion		= data.Substring( data.IndexOf(" HTTP/") + 1, 8 );
 
 			requestedFile		= new WebFileInfo(context.Server, data.Substring(pos + 1, data.IndexOf(" HTTP") - (pos + 1)), defaultFiles);
 
@@ -172,7 +172,7 @@ namespace IXRANEX.Web
 			
 				if( pos > -1 )
 				{
-					serverVariables.Add(lines[counter].Substring(0, pos), lines[counter].Substring(pos + 2, lines[counter].Length - (pos + 2)));
+					serverVariables.Add(lines[counter].Substring(0, pos), lines[counter].Substring(pos + 1).Trim());
 				}
 			}
 		}

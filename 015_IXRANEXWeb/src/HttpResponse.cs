@@ -80,7 +80,8 @@ namespace IXRANEX.Web
 		{
 			ByteRange	range		= null;
 
-			if( context.Request == null || context.Request.ServerVariables["Range"] == null )
+			// Only a successful response is sent in part.
+			if( context.Request == null || context.Request.ServerVariables["Range"] == null || statusCode != StatusCode.OK )
 			{
 				range = new ByteRange(0, length - 1);
 			}
@@ -325,10 +326,11 @@ namespace IXRANEX.Web
 					}
 					else
 					{
-						byte[]		outputBytes		= new byte[output.Length];
+						ByteRange	range			= GetByteRange( (int) output.Length );
+						byte[]		outputBytes		= new byte[range.Length];
 
-						output.Seek(0, SeekOrigin.Begin);
-						output.Read(outputBytes, 0, (int) output.Length);
+						output.Seek(range.FirstByte, SeekOrigin.Begin);
+						output.Read(outputBytes, 0, range.Length);
 
 						SendHeader(contentType, (int) output.Length);
 						SendData(outputBytes);
@@ -573,7 +575,7 @@ namespace IXRANEX.Web
 							i += script.Text.Length;
 						}
 
-						if( i + 1 < document.Length )
+						if( i < document.Length )
 						{
 							context.Response.Write( document.Substring(i) );
 						}

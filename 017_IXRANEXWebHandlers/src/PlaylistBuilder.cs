@@ -31,9 +31,9 @@ namespace IXRANEX.Web.Handlers {
 			// MinValue stays when no date is sent, so the change check compares against the
 			// earliest time.
 			DateTime ifModifiedSince = DateTime.MinValue;
-			if (context.Request.ServerVariables["If-Modified-Since"] != null)
+			if (context.Request.ServerVariables["Last-Modified"] != null)
 			{
-				ifModifiedSince = Convert.ToDateTime(context.Request.ServerVariables["If-Modified-Since"]);
+				ifModifiedSince = Convert.ToDateTime(context.Request.ServerVariables["Last-Modified"]);
 			}
 
 			CalnoVik.Common.FileSystemDetail dir = new CalnoVik.Common.DirectoryDetail(new DirectoryInfo(context.Request.RequestedFile.LocalFolder));

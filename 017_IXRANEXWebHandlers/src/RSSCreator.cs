@@ -35,7 +35,7 @@ namespace IXRANEX.Web.Handlers
 			output.WriteAttributeString("version", "2.0");
 			output.WriteStartElement("channel");
 			CreateBody();
-			context.Response.AppendHeader("Last-Modified", lastModified.ToUniversalTime().ToString("r"));
+			context.Response.AppendHeader("Last-Modified", lastModified.ToString("r"));
 			context.Response.AppendHeader("ETag", context.Server.GenerateETag(context.Request.RequestedFile.FullName));
 			output.WriteEndElement();
 			output.WriteEndElement();

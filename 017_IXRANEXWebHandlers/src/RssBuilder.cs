@@ -19,8 +19,8 @@ namespace IXRANEX.Web.Handlers {
 			System.DateTime ifModifiedSince = System.DateTime.MinValue;
 			// Without this date, MinValue is used, so the folder is compared against the earliest
 			// time.
-			if(context.Request.ServerVariables["If-Modified-Since"] != null) {
-				ifModifiedSince = System.Convert.ToDateTime(context.Request.ServerVariables["If-Modified-Since"]);
+			if(context.Request.ServerVariables["Last-Modified"] != null) {
+				ifModifiedSince = System.Convert.ToDateTime(context.Request.ServerVariables["Last-Modified"]);
 			}
 			FileSystemDetail dir = new DirectoryDetail(new System.IO.DirectoryInfo(context.Request.RequestedFile.LocalFolder));
 			if(!dir.HasChanged(ifModifiedSince, true)) {
