@@ -34,7 +34,7 @@ namespace CalnoVik.Configuration
 			{
 				this.changeType = SettingsChangeType.SettingAdded;
 			}
-			else if (this.settingsList != null && this.settingsList.Equals(this.previousSettingsList))
+			else if (this.settingsList != null && !this.settingsList.Equals(this.previousSettingsList))
 			{
 				this.changeType = SettingsChangeType.SettingChanged;
 			}

@@ -97,9 +97,11 @@ namespace CalnoVik.Configuration
 
 				// Zero for both bounds means no check, so a range of exactly 0 to 0 cannot be
 				// requested; once either bound is nonzero, both apply.
-				if (minValue != 0 || maxValue != 0)
+				// A value that failed conversion is left to the default, and a value requested
+				// without a type is checked as the string it is.
+				if (valueConverted != null && (minValue != 0 || maxValue != 0))
 				{
-					this.ValidateRange(valueConverted, conversionType, minValue, maxValue, (defaultValue != null), indexerType, indexerValue);
+					this.ValidateRange(valueConverted, valueConverted.GetType(), minValue, maxValue, (defaultValue != null), indexerType, indexerValue);
 				}
 			}
 			
@@ -295,7 +297,7 @@ namespace CalnoVik.Configuration
 			// effect.
 			set
 			{
-				if (this.childList == null)
+				if (value == null)
 				{
 					throw new Exception("The child SettingsList for Settings " + this.name + " cannot be null.");
 				}

@@ -44,7 +44,8 @@ namespace CalnoVik.Configuration
 		
 		/// <summary>
 		/// Lowercases both the attribute's value and the given value before comparing them, and
-		/// returns the first Settings in list order that matches, or null when none does.
+		/// returns the first Settings in list order that matches, or null when none does. A
+		/// Settings that lacks the attribute is passed over.
 		/// </summary>
 		public Settings GetSettingsMatch(string attributeName, string attributeValue)
 		{			
@@ -52,7 +53,7 @@ namespace CalnoVik.Configuration
 			
 			foreach (Settings currentSettings in this)
 			{
-				if (currentSettings[attributeName].ToLower() == attributeValue.ToLower())
+				if (currentSettings[attributeName] != null && currentSettings[attributeName].ToLower() == attributeValue.ToLower())
 				{
 					settingsMatch = currentSettings;
 					break;

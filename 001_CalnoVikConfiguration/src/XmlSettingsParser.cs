@@ -30,13 +30,18 @@ namespace CalnoVik.Configuration
 			this.filename = filename;
 		}
 		
+		/// <summary>
+		/// Reads into a manager of its own that has no environment, so the list holds the
+		/// vmSettings element with every environment under it.
+		/// </summary>
 		public SettingsList ReadSettings()
 		{
-			return this.ReadSettings(null, null);
+			return this.ReadSettings(new SettingsManager(), null);
 		}
 
 		public SettingsList ReadSettings(SettingsManager settingsManager, SettingChangedEventHandler eventHandler)
 		{
+			this.settingsManager = settingsManager;
 			XmlNodeList rootXmlNodeList = this.GetRootXmlNodeList(settingsManager.Environment);
 			SettingsList settingsList = null;
 			
@@ -51,9 +56,12 @@ namespace CalnoVik.Configuration
 			return settingsList;
 		}
 
+		/// <summary>
+		/// Writes back the manager that this parser last read into.
+		/// </summary>
 		public void WriteSettings()
 		{
-			this.WriteSettings(null);
+			this.WriteSettings(this.settingsManager);
 		}
 	
 		public void WriteSettings(SettingsManager settingsManager)
@@ -302,6 +310,7 @@ namespace CalnoVik.Configuration
 		public const string FileExtension = "VMConfig";
 		private const string rootXPath = "//configuration/vmSettings";		
 		private string filename;
+		private SettingsManager settingsManager;
 	}
 
 }

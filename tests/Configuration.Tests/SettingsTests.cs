@@ -72,6 +72,40 @@ public class SettingsTests : IDisposable
 		Assert.Throws<Exception>(() => server.GetValue("missing", true, true));
 		Assert.Null(server.GetValue("missing"));
 		Assert.Throws<Exception>(() => server.GetValue("defaultContentType", true, true, typeof(string), 1, 5));
+		// A date that does not convert falls back to the default; without a type the length is checked.
+		Assert.Equal(DateTime.MinValue, server.GetValue("defaultContentType", true, true, typeof(DateTime), 1, 5, DateTime.MinValue));
+		Assert.Equal("text/html", server.GetValue("defaultContentType", true, true, null, 1, 20, "none"));
+		Assert.Throws<Exception>(() => server.GetValue("defaultContentType", true, true, null, 1, 5));
+	}
+
+	[Fact]
+	public void ReplacingAChildListIsReportedAndSearchesSkipMissingAttributes()
+	{
+		Settings settings = new Settings("server");
+		SettingsChangeType change = SettingsChangeType.SettingAdded;
+		settings.SettingChanged += (sender, e) => change = e.ChangeType;
+		settings.ChildList = new SettingsList();
+		Assert.Equal(SettingsChangeType.SettingChanged, change);
+		settings.ChildList = settings.ChildList;
+		Assert.Equal(SettingsChangeType.SettingUnchanged, change);
+
+		SettingsList dirs = Read().GetSettingsList("//system/server/virtualDirs");
+		Assert.Null(dirs.GetSettingsMatch("label", "photos"));
+	}
+
+	[Fact]
+	public void ParameterlessReadTakesEveryEnvironmentAndParameterlessWriteSavesWhatWasRead()
+	{
+		XmlSettingsParser parser = new XmlSettingsParser(file);
+		SettingsList all = parser.ReadSettings();
+		Assert.Equal("vmSettings", all[0].Name);
+		Assert.Equal("system", all[0].ChildList[0].Name);
+
+		SettingsManager manager = new SettingsManager("system", Path.Combine(dir, "Server.exe"));
+		manager.ReadSettings(parser);
+		manager.GetSettings("//system", null, "server").Set("webPort", "9091");
+		parser.WriteSettings();
+		Assert.Equal("9091", Read().GetSettings("//system", null, "server")["webPort"]);
 	}
 
 	[Fact]
