@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -63,10 +64,32 @@ public class FormTests : IDisposable
 	void Select(string tab) => Control<TabControl>("tabSections").SelectedTab = Control<TabPage>(tab);
 	void Click(string button) => Control<Button>(button).PerformClick();
 
-	string[] Open(params Func<Form, DialogResult>[] steps)
+	string[] Open(params Func<Form, DialogResult>[] steps) => Open(CalnoVikForm, steps);
+
+	string[] Open(string type, params Func<Form, DialogResult>[] steps)
 	{
-		form = (Form)Activator.CreateInstance(Program.GetType("CalnoVik.Configuration.UI.LocuraConfiguration"));
+		form = (Form)Activator.CreateInstance(Program.GetType(type));
 		return Answer(form.Show, steps);
+	}
+
+	// Both forms the program compiles: the CalnoVik form it starts, and the earlier IXRANEX form.
+	const string CalnoVikForm = "CalnoVik.Configuration.UI.LocuraConfiguration", EarlierForm = "IXRANEX.Configuration.UI.LocuraConfiguration";
+
+	// Default counts files in folders and has the earlier form's values; Phone has its own folder browser
+	// values, Tablet none.
+	static void AddPhoneAndTablet()
+	{
+		XElement root = XElement.Load(Config);
+		XElement clients = root.Descendants("clients").Single();
+		XElement[] handlers = clients.Element("client").Descendants("customHandler").ToArray();
+		handlers[0].SetAttributeValue("enableFolderCounts", "true");
+		handlers[0].SetAttributeValue("audioImageTypes", "cover.jpg");
+		foreach (string name in new[] { "photoFileTypes", "audioFileTypes", "videoFileTypes", "photoImageTypes", "audioImageTypes", "videoImageTypes" })
+			handlers[1].SetAttributeValue(name, "*.*");
+		clients.Add(XElement.Parse(@"<client name=""Phone"" userAgentKeyword=""iPhone"" friendlyName=""Phone Browser""><customHandlers>
+			<customHandler name=""folderBrowser"" fileMaxPerPage=""5"" enableFolderCounts=""false"" audioImageTypes=""folder.jpg"" /></customHandlers></client>"),
+			XElement.Parse(@"<client name=""Tablet"" userAgentKeyword=""iPad"" />"));
+		root.Save(Config);
 	}
 
 	// Runs action while a background thread answers each modal dialog it opens with the next step (or Cancel
@@ -81,7 +104,8 @@ public class FormTests : IDisposable
 			{
 				Form dialog = Modal();
 				if (dialog == null) { Thread.Sleep(20); continue; }
-				dialog.Invoke((Action)(() =>
+				// BeginInvoke: a dialog that refuses to close shows a message box before the step returns.
+				dialog.BeginInvoke((Action)(() =>
 				{
 					seen.Add(dialog.Text);
 					dialog.DialogResult = seen.Count <= steps.Length ? steps[seen.Count - 1](dialog) : DialogResult.Cancel;
@@ -215,5 +239,77 @@ public class FormTests : IDisposable
 		Assert.Equal(new[] { "Corrupt Configuration File", "Restore Original Configuration?", "Restart Service" }, Open(Yes, Yes, No));
 		Assert.Equal(File.ReadAllText(Config + ".initial"), File.ReadAllText(Config));
 		Assert.Equal(Settings().Element("server").Attribute("webPort").Value, Text("webPort"));
+	}
+
+	[Theory]
+	[InlineData(CalnoVikForm)]
+	[InlineData(EarlierForm)]
+	public void AClientWithoutOwnValuesShowsDefaultsAfterAnotherClient(string type)
+	{
+		AddPhoneAndTablet();
+		Open(type);
+		ComboBox current = Control<ComboBox>("currentClient");
+		Assert.Empty(Answer(() => current.SelectedItem = "Phone"));
+		Assert.False(Control<CheckBox>("clientEnableFolderCounts").Checked);
+		Assert.Empty(Answer(() => current.SelectedItem = "Tablet"));
+		Assert.True(Control<CheckBox>("clientEnableFolderCounts").Checked);
+		Assert.Equal("20", Text("clientFileMaxPerPage"));
+		if (type == CalnoVikForm)
+			Assert.Equal("browser", Text("clientFriendlyName"));
+		else
+			Assert.Equal("cover.jpg", Text("clientFBAudioImageTypes"));
+	}
+
+	[Theory]
+	[InlineData(CalnoVikForm)]
+	[InlineData(EarlierForm)]
+	public void AClientsOwnValuesAreCheckedAndSavedWhenItInheritsTheRest(string type)
+	{
+		AddPhoneAndTablet();
+		Open(type);
+		Assert.Empty(Answer(() => Control<ComboBox>("currentClient").SelectedItem = "Tablet"));
+		CheckBox counts = Control<CheckBox>("clientEnableFolderCounts");
+		counts.ForeColor = Color.Black;
+		counts.Checked = false;
+		Assert.Equal(new[] { "Restart Service" }, Answer(() => Click("apply"), No));
+		Assert.Equal("false", (string)Client("Tablet").Descendants("customHandler").Single(h => (string)h.Attribute("name") == "folderBrowser").Attribute("enableFolderCounts"));
+
+		// The height is the client's own while the width is inherited: it is still checked.
+		string before = File.ReadAllText(Config), message = null;
+		TextBox height = Control<TextBox>("clientHeight");
+		height.ForeColor = Color.Black;
+		height.Text = "tall";
+		Assert.Equal(new[] { "Invalid Values" }, Answer(() => Click("apply"), d => { message = Message(d); return DialogResult.OK; }));
+		Assert.Contains("The value of Height is incorrect.", message);
+		Assert.Equal(before, File.ReadAllText(Config));
+	}
+
+	[Theory]
+	[InlineData(CalnoVikForm, new[] { "Mobile", "mob", "Mobile Browser" })]
+	[InlineData(EarlierForm, new[] { "Mobile", "mob" })]
+	public void AddingAClientKeepsTheShownClientsEdits(string type, string[] values)
+	{
+		AddPhoneAndTablet();
+		Open(type);
+		Select("tabClients");
+		Control<TextBox>("clientWidth").Text = "640";
+		Assert.Equal(new[] { "Add New Client", "Restart Service" }, Answer(() => { Click("clientAdd"); Click("apply"); }, Fill(values), No));
+		Assert.Equal("640", (string)Client("Default").Attribute("width"));
+		Assert.Equal("Mobile", (string)Client("Mobile").Attribute("name"));
+	}
+
+	[Theory]
+	[InlineData("CalnoVik.Configuration.UI")]
+	[InlineData("IXRANEX.Configuration.UI")]
+	public void ItemDialogsRefuseANumberRowThatIsNotANumberAndKeepTheirButtonsBelowTheRows(string space)
+	{
+		using (Form dialog = (Form)Activator.CreateInstance(Program.GetType(space + ".ItemDialog"), "Size"))
+		{
+			dialog.GetType().GetMethod("AddItem", new[] { typeof(string), typeof(string), typeof(int), Program.GetType(space + ".ValidationTypes") })
+				.Invoke(dialog, new object[] { "Width", "wide", 10, Enum.Parse(Program.GetType(space + ".ValidationTypes"), "Double") });
+			bool below = false;
+			Assert.Equal(new[] { "Size", "Invalid Info", "Size" }, Answer(() => dialog.ShowDialog(), d => { below = d.Controls["ok"].Top > d.Controls["text0"].Bottom; return DialogResult.OK; }, d => DialogResult.OK));
+			Assert.True(below);
+		}
 	}
 }

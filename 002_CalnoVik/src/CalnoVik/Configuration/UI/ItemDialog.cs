@@ -156,7 +156,11 @@ namespace CalnoVik.Configuration.UI
 					}
 					break;
 				default:
+					double number;
+					DateTime date;
 					result = (ValidationTypes)text.Tag == ValidationTypes.None || (text.Text != null && text.Text.Length > 0);
+					// Double and DateTime rows must also parse as their type.
+					result = result && (type != ValidationTypes.Double || double.TryParse(text.Text, out number)) && (type != ValidationTypes.DateTime || DateTime.TryParse(text.Text, out date));
 					// Drops the "text" prefix, so "text2" gives "2" and matches "label2" for the
 					// message wording.
 					string index = text.Name.Substring(4);
@@ -171,7 +175,7 @@ namespace CalnoVik.Configuration.UI
 					}
 					if (!result) 
 					{
-						errorMessages += "The " + name + " must have a value.\r\n";
+						errorMessages += "The " + name + " must have a valid value.\r\n";
 					}
 					break;
 			}

@@ -2185,20 +2185,20 @@ namespace CalnoVik.Configuration.UI
 			if ( dialog.ShowDialog(this) == DialogResult.OK )
 			{
 				string[] values = dialog.Values;
-				// ComboBox.Items.IndexOf uses string equality, so this duplicate check is
-				// case-sensitive.
-				if ( this.currentClient.Items.IndexOf(values[0]) > -1 )
+				// FindStringExact ignores case, as the save's match on client names does.
+				if ( this.currentClient.FindStringExact(values[0]) > -1 )
 				{
 					MessageBox.Show("A client with the name of \"" + values[0] + "\" is already in use.");
 				}
 				else
 				{
-					this.populatingClients = true;
 					this.currentClient.Items.Add(values[0]);
-					// Selecting the new entry raises SelectedIndexChanged, which loads the Default
-					// values because no node has this name. The lines after it overwrite the name,
-					// keyword and friendly name in black, so the new client is not shown as Default.
+					// Selecting the new entry raises SelectedIndexChanged, which saves the previous
+					// client's edits and loads the Default values because no node has this name.
+					// The lines after it overwrite the name, keyword and friendly name in black, so
+					// the new client is not shown as Default.
 					this.currentClient.SelectedIndex = this.currentClient.Items.IndexOf(values[0]);
+					this.populatingClients = true;
 					this.currentClientName = values[0];
 					this.clientName.Text = values[0];
 					this.clientName.ForeColor = Color.Black;
@@ -2609,8 +2609,8 @@ namespace CalnoVik.Configuration.UI
 
 		/// <summary>
 		/// Stops a running service and waits up to 10 seconds, then starts it only if it is
-		/// stopped. WaitForStatus throws a timeout exception when the state is not reached in time,
-		/// and nothing here catches it. A service in a pending state falls through both branches
+		/// stopped. A service that is not installed, or does not reach the state in time, is
+		/// reported and left as it is. A service in a pending state falls through both branches
 		/// and is left as it is.
 		/// </summary>
 		private void RestartService()
@@ -2618,19 +2618,32 @@ namespace CalnoVik.Configuration.UI
 			if ( MessageBox.Show("These changes will not take effect until the next time the media server is restarted.  Do you wish to restart the service now?", "Restart Service", MessageBoxButtons.YesNo) == DialogResult.Yes )
 			{
 				ServiceController service = new ServiceController(ServiceName);
-				if ( service.Status == ServiceControllerStatus.Running )
+				try
 				{
-					service.Stop();
-					service.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
-				}
+					if ( service.Status == ServiceControllerStatus.Running )
+					{
+						service.Stop();
+						service.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 10));
+					}
 
-				if ( service.Status == ServiceControllerStatus.Stopped )
+					if ( service.Status == ServiceControllerStatus.Stopped )
+					{
+						service.Start();
+						service.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 10));
+					}
+				}
+				catch ( InvalidOperationException ex )
 				{
-					service.Start();
-					service.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 10));
+					MessageBox.Show("The service could not be restarted.\r\n\r\n" + ex.Message, "Restart Service");
 				}
-
-				service.Close();
+				catch ( System.ServiceProcess.TimeoutException ex )
+				{
+					MessageBox.Show("The service could not be restarted.\r\n\r\n" + ex.Message, "Restart Service");
+				}
+				finally
+				{
+					service.Close();
+				}
 			}
 		}
 
@@ -2665,7 +2678,7 @@ namespace CalnoVik.Configuration.UI
 		/// Default width "640" makes the field blue 640; client width "320" makes it black 320. If
 		/// the client has no width, text is null, so the field stays blue and the Tag's "640" is
 		/// kept. A Default node listed after the client would turn the client's fields blue again,
-		/// so Default is expected first.
+		/// so Default is expected first. A check box has no empty state, so Default's pass sets it.
 		/// </summary>
 		private void SetControlValue(Control control, string text, bool defaultValue)
 		{
@@ -2698,10 +2711,9 @@ namespace CalnoVik.Configuration.UI
 				}
 				else if ( control.GetType() == typeof(CheckBox) )
 				{
-					if ( control.Text == null || control.Text == "" || !defaultValue )
-					{
-						((CheckBox) control).Checked = text.ToLower() == "true";
-					}
+					// A check box's Text is its caption, never empty, so Default's value always
+					// applies and the client's own pass, which follows it, overrides it.
+					((CheckBox) control).Checked = text.ToLower() == "true";
 				}
 				else
 				{
@@ -2948,8 +2960,8 @@ namespace CalnoVik.Configuration.UI
 		/// <summary>
 		/// The first check requires a client name. In each later line "guard &amp;&amp; !check ?
 		/// false : valid", a check counts only when its guard holds: keyword and friendly name may
-		/// be blank for the Default client, and the numeric and template checks are gated on
-		/// clientWidth's color. The template folder is translated and must exist as a directory.
+		/// be blank for the Default client, and each numeric and template check is gated on its own
+		/// control's color. The template folder is translated and must exist as a directory.
 		/// </summary>
 		private bool IsValidClients()
 		{
@@ -2957,11 +2969,11 @@ namespace CalnoVik.Configuration.UI
 			valid = this.currentClientName != "Default" && !this.ValidateValue("User-Agent Keyword", this.clientUserAgentKeyword.Text, false) ? false : valid;
 			valid = this.currentClientName != "Default" && !this.ValidateValue("Friendly Name", this.clientFriendlyName.Text, false) ? false : valid;
 			valid = this.clientWidth.ForeColor != Color.Blue && !this.ValidateValue("Width", this.clientWidth.Text, true, typeof(int)) ? false : valid;
-			valid = this.clientWidth.ForeColor != Color.Blue && !this.ValidateValue("Height", this.clientHeight.Text, true, typeof(int)) ? false : valid;
-			valid = this.clientWidth.ForeColor != Color.Blue && !this.ValidateFSOValue("Template Folder", this.clientTemplateRoot.Text, false, true, false, true) ? false : valid;
-			valid = this.clientWidth.ForeColor != Color.Blue && !this.ValidateValue("Max Folders Per Page", this.clientDirectoryMaxPerPage.Text, true, typeof(int)) ? false : valid;
-			valid = this.clientWidth.ForeColor != Color.Blue && !this.ValidateValue("Max Files Per Page", this.clientFileMaxPerPage.Text, true, typeof(int)) ? false : valid;
-			valid = this.clientWidth.ForeColor == Color.Blue || this.ValidateValue("Enable File Counts", this.clientEnableFolderCounts.Checked.ToString(), true, typeof(bool)) ? valid : false;
+			valid = this.clientHeight.ForeColor != Color.Blue && !this.ValidateValue("Height", this.clientHeight.Text, true, typeof(int)) ? false : valid;
+			valid = this.clientTemplateRoot.ForeColor != Color.Blue && !this.ValidateFSOValue("Template Folder", this.clientTemplateRoot.Text, false, true, false, true) ? false : valid;
+			valid = this.clientDirectoryMaxPerPage.ForeColor != Color.Blue && !this.ValidateValue("Max Folders Per Page", this.clientDirectoryMaxPerPage.Text, true, typeof(int)) ? false : valid;
+			valid = this.clientFileMaxPerPage.ForeColor != Color.Blue && !this.ValidateValue("Max Files Per Page", this.clientFileMaxPerPage.Text, true, typeof(int)) ? false : valid;
+			valid = this.clientEnableFolderCounts.ForeColor == Color.Blue || this.ValidateValue("Enable File Counts", this.clientEnableFolderCounts.Checked.ToString(), true, typeof(bool)) ? valid : false;
 			return valid;
 		}
 
@@ -3316,12 +3328,15 @@ namespace CalnoVik.Configuration.UI
 			// clear the initial values
 			this.clientName.Text = "";
 			this.clientUserAgentKeyword.Text = "";
+			this.clientFriendlyName.Text = "";
 			this.clientWidth.Text = "";
 			this.clientHeight.Text = "";
 			this.clientActiveTheme.SelectedIndex = -1;
 			this.clientTemplateRoot.Text = "";
 			this.clientSelectedTemplate.Items.Clear();
 			this.clientDirectoryMaxPerPage.Text = "";
+			this.clientFileMaxPerPage.Text = "";
+			this.clientEnableFolderCounts.Checked = false;
 			this.clientRandomizeMax.Text = "";
 			this.clientFileTypes.Items.Clear();
 
@@ -3595,7 +3610,7 @@ namespace CalnoVik.Configuration.UI
 					break;
 				}
 			}
-			bool folderBrowser = this.ControlHasValue(this.clientTemplateRoot) || this.ControlHasValue(this.clientSelectedTemplate) || this.ControlHasValue(this.clientDirectoryMaxPerPage) || this.ControlHasValue(this.clientFileMaxPerPage);
+			bool folderBrowser = this.ControlHasValue(this.clientTemplateRoot) || this.ControlHasValue(this.clientSelectedTemplate) || this.ControlHasValue(this.clientDirectoryMaxPerPage) || this.ControlHasValue(this.clientFileMaxPerPage) || this.ControlHasValue(this.clientEnableFolderCounts);
 			bool rssBrowser = this.ControlHasValue(this.clientRandomizeMax);
 			if ( handlers == null && (folderBrowser || rssBrowser) )
 			{

@@ -87,7 +87,7 @@ namespace IXRANEX.Configuration.UI
 			// 
 			// ok
 			// 
-			this.ok.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
+			this.ok.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.ok.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.ok.Location = new System.Drawing.Point(176, 16);
 			this.ok.Name = "ok";
@@ -97,7 +97,7 @@ namespace IXRANEX.Configuration.UI
 			// 
 			// cancel
 			// 
-			this.cancel.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
+			this.cancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cancel.Location = new System.Drawing.Point(264, 16);
 			this.cancel.Name = "cancel";
@@ -173,9 +173,13 @@ namespace IXRANEX.Configuration.UI
 
 				default:
 
-					// Default branch covers None: the field only has to be non-empty.
+					// Default branch covers None: the field only has to be non-empty. Double and
+					// DateTime fields must also parse as their type.
+					double number;
+					DateTime date;
 					isValid = text.Text != null &&
 						text.Text.Length > 0;
+					isValid = isValid && ((ValidationTypes) text.Tag != ValidationTypes.Double || double.TryParse(text.Text, out number)) && ((ValidationTypes) text.Tag != ValidationTypes.DateTime || DateTime.TryParse(text.Text, out date));
 
 					// "text" is four characters, so "text2" yields "2", which finds "label2",
 					// whose caption names the field in the message.
@@ -192,7 +196,7 @@ namespace IXRANEX.Configuration.UI
 					}
 
 					if (!isValid)
-						errorMessages += "The " + editText + " must have a value.\r\n";
+						errorMessages += "The " + editText + " must have a valid value.\r\n";
 
 					break;
 			}
@@ -257,7 +261,7 @@ namespace IXRANEX.Configuration.UI
 			}
 
 			// The form grows by one row height so the new row fits; OK and Cancel are anchored
-			// top-right.
+			// bottom-right, so they move below the new row.
 			this.Height += 48;
 
 			// Must come last, because every name and position above uses the value before the

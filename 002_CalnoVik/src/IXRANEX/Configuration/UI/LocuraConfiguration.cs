@@ -1633,21 +1633,20 @@ namespace IXRANEX.Configuration.UI
 			if (dialog.ShowDialog(this) == DialogResult.OK)
 			{
 				string[] values = dialog.Values;
-				// The duplicate check uses the list's equality comparison, so it is
-				// case-sensitive: Phone is refused when Phone exists, but PHONE is accepted.
-				if (currentClient.Items.IndexOf(values[0]) > -1)
+				// FindStringExact ignores case, as the save's match on client names does: Phone
+				// is refused when Phone or PHONE exists.
+				if (currentClient.FindStringExact(values[0]) > -1)
 				{
 					MessageBox.Show("A client with the name of \"" + values[0] + "\" is already in use.");
 				}
 				else
 				{
-					// With the flag set, selecting the new name runs only the load path of
-					// currentClient_SelectedIndexChanged; the previously shown client's fields are
-					// not saved, and the new name has no entry yet, so only Default values fill
-					// the controls.
-					populatingClients = true;
+					// Selecting the new name runs currentClient_SelectedIndexChanged, which saves
+					// the previously shown client's fields; the new name has no entry yet, so
+					// only Default values fill the controls.
 					currentClient.Items.Add(values[0]);
 					currentClient.SelectedIndex = currentClient.Items.IndexOf(values[0]);
+					populatingClients = true;
 					currentClientName = values[0];
 					// Name and keyword are set in black, so ControlHasValue treats them as this
 					// client's own values; the client enters the file on the next save through the
@@ -2034,20 +2033,35 @@ namespace IXRANEX.Configuration.UI
 				// Nothing happens unless the user agrees. A running service is stopped and waited
 				// on for up to 10 seconds, and WaitForStatus throws a timeout exception when that
 				// time passes. A stopped service is then started with the same limit, while other
-				// states, such as pending ones, match neither check.
+				// states, such as pending ones, match neither check. A service that is not
+				// installed, or does not reach the state in time, is reported and left as it is.
 				ServiceController service = new ServiceController(ServiceName);
-				if (service.Status == ServiceControllerStatus.Running)
+				try
 				{
-					service.Stop();
-					service.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0,0,10));
+					if (service.Status == ServiceControllerStatus.Running)
+					{
+						service.Stop();
+						service.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0,0,10));
+					}
+					if (service.Status == ServiceControllerStatus.Stopped)
+					{
+						service.Start();
+						service.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0,0,10));
+					}
 				}
-				if (service.Status == ServiceControllerStatus.Stopped)
+				catch (InvalidOperationException ex)
 				{
-					service.Start();
-					service.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0,0,10));
+					MessageBox.Show("The service could not be restarted.\r\n\r\n" + ex.Message, "Restart Service");
 				}
-				// Close releases the controller's handle; the service itself keeps running.
-				service.Close();
+				catch (System.ServiceProcess.TimeoutException ex)
+				{
+					MessageBox.Show("The service could not be restarted.\r\n\r\n" + ex.Message, "Restart Service");
+				}
+				finally
+				{
+					// Close releases the controller's handle; the service itself keeps running.
+					service.Close();
+				}
 			}
 		}
 
@@ -2127,13 +2141,10 @@ namespace IXRANEX.Configuration.UI
 				}
 				else if (control.GetType() == typeof(CheckBox))
 				{
-					// A check box's Text is its caption, so the emptiness test looks at the
-					// caption rather than the value; own values always set Checked, and only true,
-					// in any case, counts as checked.
-					if (control.Text == null || control.Text == "" || !defaultValue)
-					{
-						((CheckBox)control).Checked = (text.ToLower() == "true");
-					}
+					// A check box's Text is its caption, never empty, so Default's value always
+					// applies and the client's own pass, which follows it, overrides it; only
+					// true, in any case, counts as checked.
+					((CheckBox)control).Checked = (text.ToLower() == "true");
 				}
 				else
 				{
@@ -2325,25 +2336,25 @@ namespace IXRANEX.Configuration.UI
 			bool returnValue = ValidateValue("Client Name", clientName.Text);
 			if (currentClientName != "Default") returnValue = ValidateValue("User-Agent Keyword", clientUserAgentKeyword.Text, false) && returnValue;
 			// Blue marks a value inherited from Default. Each check below passes without a message
-			// when clientWidth is blue; otherwise width and the other numbers may be blank but
+			// when its own control is blue; otherwise width and the other numbers may be blank but
 			// must convert to Int32.
 			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Width", clientWidth.Text, true, typeof(int))) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Height", clientHeight.Text, true, typeof(int))) && returnValue;
+			returnValue = (clientHeight.ForeColor == Color.Blue || ValidateValue("Height", clientHeight.Text, true, typeof(int))) && returnValue;
 
 			// The template folder is translated, must be non-blank and must exist as a folder.
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateFSOValue("Template Folder", clientTemplateRoot.Text, false, true, false, true)) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Max Folders Per Page", clientDirectoryMaxPerPage.Text, true, typeof(int))) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Max Files Per Page", clientFileMaxPerPage.Text, true, typeof(int))) && returnValue;
+			returnValue = (clientTemplateRoot.ForeColor == Color.Blue || ValidateFSOValue("Template Folder", clientTemplateRoot.Text, false, true, false, true)) && returnValue;
+			returnValue = (clientDirectoryMaxPerPage.ForeColor == Color.Blue || ValidateValue("Max Folders Per Page", clientDirectoryMaxPerPage.Text, true, typeof(int))) && returnValue;
+			returnValue = (clientFileMaxPerPage.ForeColor == Color.Blue || ValidateValue("Max Files Per Page", clientFileMaxPerPage.Text, true, typeof(int))) && returnValue;
 
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientFBAudioImageTypes.Text, false)) && returnValue;
+			returnValue = (clientFBAudioImageTypes.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientFBAudioImageTypes.Text, false)) && returnValue;
 			// This value comes from Checked, so it always converts to a valid Boolean.
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Enable File Counts", clientEnableFolderCounts.Checked.ToString(), true, typeof(bool))) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Photo File Types", clientPhotoFileTypes.Text, false)) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Audio File Types", clientAudioFileTypes.Text, false)) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Video File Types", clientVideoFileTypes.Text, false)) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Photo Image File Types", clientPhotoImageTypes.Text, false)) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientAudioImageTypes.Text, false)) && returnValue;
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Video Image File Types", clientVideoImageTypes.Text, false)) && returnValue;
+			returnValue = (clientEnableFolderCounts.ForeColor == Color.Blue || ValidateValue("Enable File Counts", clientEnableFolderCounts.Checked.ToString(), true, typeof(bool))) && returnValue;
+			returnValue = (clientPhotoFileTypes.ForeColor == Color.Blue || ValidateValue("Photo File Types", clientPhotoFileTypes.Text, false)) && returnValue;
+			returnValue = (clientAudioFileTypes.ForeColor == Color.Blue || ValidateValue("Audio File Types", clientAudioFileTypes.Text, false)) && returnValue;
+			returnValue = (clientVideoFileTypes.ForeColor == Color.Blue || ValidateValue("Video File Types", clientVideoFileTypes.Text, false)) && returnValue;
+			returnValue = (clientPhotoImageTypes.ForeColor == Color.Blue || ValidateValue("Photo Image File Types", clientPhotoImageTypes.Text, false)) && returnValue;
+			returnValue = (clientAudioImageTypes.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientAudioImageTypes.Text, false)) && returnValue;
+			returnValue = (clientVideoImageTypes.ForeColor == Color.Blue || ValidateValue("Video Image File Types", clientVideoImageTypes.Text, false)) && returnValue;
 
 			return returnValue;
 		}
@@ -2818,6 +2829,8 @@ namespace IXRANEX.Configuration.UI
 			clientSelectedTemplate.Items.Clear();
 			clientDirectoryMaxPerPage.Text = "";
 			clientFileMaxPerPage.Text = "";
+			clientFBAudioImageTypes.Text = "";
+			clientEnableFolderCounts.Checked = false;
 			clientPhotoFileTypes.Text = "";
 			clientAudioFileTypes.Text = "";
 			clientVideoFileTypes.Text = "";
@@ -3012,7 +3025,7 @@ namespace IXRANEX.Configuration.UI
 				// Matches on the name as loaded, so a renamed client still finds its entry.
 				if (clientName == currentClientName.ToLower())
 				{
-					// After a rename, the list entry is changed to the new name as well.
+					// After a rename, the list entry and currentClientName take the new name as well.
 					if (currentClientName != this.clientName.Text)
 					{
 						for (int i = 0; i < currentClient.Items.Count; i++)
@@ -3023,6 +3036,7 @@ namespace IXRANEX.Configuration.UI
 								break;
 							}
 						}
+						currentClientName = this.clientName.Text;
 					}
 
 					SaveConfigurationsCurrentClientInfo(client);
@@ -3095,7 +3109,7 @@ namespace IXRANEX.Configuration.UI
 
 			// Whether the client has any own (black) value for a handler decides whether a missing
 			// section or handler is created.
-			bool hasFolderBrowserValue = ControlHasValue(clientTemplateRoot) || ControlHasValue(clientSelectedTemplate) || ControlHasValue(clientDirectoryMaxPerPage) || ControlHasValue(clientFileMaxPerPage);
+			bool hasFolderBrowserValue = ControlHasValue(clientTemplateRoot) || ControlHasValue(clientSelectedTemplate) || ControlHasValue(clientDirectoryMaxPerPage) || ControlHasValue(clientFileMaxPerPage) || ControlHasValue(clientFBAudioImageTypes) || ControlHasValue(clientEnableFolderCounts);
 			bool hasRssBuilderValue = ControlHasValue(clientPhotoFileTypes) || ControlHasValue(clientAudioFileTypes) || ControlHasValue(clientVideoFileTypes) || ControlHasValue(clientPhotoImageTypes) || ControlHasValue(clientAudioImageTypes) || ControlHasValue(clientVideoImageTypes);
 
 			if (customHandlers == null)
