@@ -56,8 +56,8 @@ namespace CalnoVik.Setup
 			dialogs[dialogCount - 1] = licenseDialog;
 
 			int i = 0;
-			// Cancel or close moves back one dialog, so backing out of the first dialog makes the
-			// index -1 and the next ShowDialog call throws. The loop only ends once the last
+			// Cancel or close moves back one dialog; backing out of the first dialog cancels the
+			// install, which the installer host then rolls back. The loop only ends once the last
 			// dialog returns OK.
 			while (i < dialogs.Length)
 			{
@@ -66,6 +66,8 @@ namespace CalnoVik.Setup
 					i++;
 				else
 					i--;
+				if (i < 0)
+					throw new InstallException("Setup was cancelled.");
 			}
 
 			string vmaid = webDialog.VMAID;
@@ -128,11 +130,30 @@ namespace CalnoVik.Setup
 			File.Copy(path, path + ".initial");
 
 			ServiceController serviceController = new ServiceController(ServiceName);
-			serviceController.Stop();
-			// After five seconds this throws a timeout, and Start is never reached. Stop also
-			// throws if the service is not running.
-			serviceController.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0,0,5));
-			serviceController.Start();
+			try
+			{
+				// Stop throws if the service is not running, so a stopped service is only started.
+				if (serviceController.Status != ServiceControllerStatus.Stopped)
+				{
+					serviceController.Stop();
+					serviceController.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0,0,5));
+				}
+				serviceController.Start();
+			}
+			catch (InvalidOperationException ex)
+			{
+				// The service is not installed, or could not be stopped or started.
+				MessageBox.Show("The settings are saved, but the service could not be restarted.\r\n\r\n" + ex.Message, ServiceName);
+			}
+			catch (System.ServiceProcess.TimeoutException ex)
+			{
+				// The service took longer than five seconds to stop, so it is not started again.
+				MessageBox.Show("The settings are saved, but the service could not be restarted.\r\n\r\n" + ex.Message, ServiceName);
+			}
+			finally
+			{
+				serviceController.Close();
+			}
 
 			string readMe = new
 				DirectoryInfo(Assembly.GetExecutingAssembly().Location).Parent.FullName + "\\Readme.htm";
@@ -259,9 +280,9 @@ namespace CalnoVik.Setup
 
 					app.Name = ServiceName;
 					app.Enabled = enable;
-					// The image path is fixed and does not follow the install location used
-					// elsewhere.
-					app.ProcessImageFileName = @"c:\program files\calnovik\Locura Personal Media Server\Bin\LocuraPersonalMediaServer.exe";
+					// The service exe sits in the install folder beside this installer assembly.
+					string path = Context.Parameters["assemblypath"];
+					app.ProcessImageFileName = path.Substring(0, path.LastIndexOf("\\") + 1) + AssemblyName;
 					app.Scope = NET_FW_SCOPE_.NET_FW_SCOPE_ALL;
 
 					wfMgr.LocalPolicy.CurrentProfile.AuthorizedApplications.Add(app);
@@ -279,6 +300,8 @@ namespace CalnoVik.Setup
 			ThreadStart clip = new ThreadStart(CallClipboard);
 
 			Thread clipboardThread = new Thread(clip);
+			// The clipboard needs a single-threaded apartment, which must be set before Start.
+			clipboardThread.SetApartmentState(ApartmentState.STA);
 			clipboardThread.Start();
 		}
 	}

@@ -100,6 +100,16 @@ public class InstallerTests : IDisposable
 	}
 
 	[Fact]
+	public void CancellingTheFirstDialogCancelsTheInstall()
+	{
+		string before = File.ReadAllText(Config);
+		List<string> shown = Answer(f => false);
+		Assert.Throws<System.Configuration.Install.InstallException>(() => InstallHost.Main(new[] { Setup }));
+		Assert.Equal(new List<string> { "MediaFoldersDialog" }, shown);
+		Assert.Equal(before, File.ReadAllText(Config));
+	}
+
+	[Fact]
 	public void UninstallDeletesItsFilesAndKeepsTheSettings()
 	{
 		string[] files = { "CalnoVik.Setup.InstallState", "a.tmp", "LocuraPersonalMediaServer.exe.VMConfig.backup",
