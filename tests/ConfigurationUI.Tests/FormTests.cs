@@ -13,13 +13,13 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Drives the configuration form as Main creates it, from a copy of LocuraConfiguration.exe in a folder of
-// its own beside a copy of the shipped settings file (004_CalnoVik/LocuraPersonalMediaServer.exe.VMConfig).
+// its own beside a copy of the shipped settings file (CalnoVik.Locura/LocuraPersonalMediaServer.exe.VMConfig).
 // The form's controls and handlers are reached by their designer names; a background thread answers the
 // modal dialogs (message boxes, ItemDialog) that the form opens.
 public class FormTests : IDisposable
 {
 	static readonly string Bin = Path.GetDirectoryName(typeof(FormTests).Assembly.Location);
-	static readonly string Shipped = Path.Combine(Bin, "..", "..", "004_CalnoVik", "LocuraPersonalMediaServer.exe.VMConfig");
+	static readonly string Shipped = Path.Combine(Bin, "..", "..", "CalnoVik.Locura", "LocuraPersonalMediaServer.exe.VMConfig");
 	static readonly string App = Path.Combine(Path.GetTempPath(), "locura-configuration-" + Guid.NewGuid().ToString("N"));
 	static readonly string Config = Path.Combine(App, "LocuraPersonalMediaServer.exe.VMConfig");
 	static readonly Assembly Program = Copy();

@@ -15,8 +15,8 @@ public class HandlerTests
 
 	static SettingsManager ShippedSettings()
 	{
-		SettingsManager manager = new SettingsManager("system", Path.Combine(Repo, "004_CalnoVik", "LocuraPersonalMediaServer.exe"));
-		manager.ReadSettings(new XmlSettingsParser(Path.Combine(Repo, "004_CalnoVik", "LocuraPersonalMediaServer.exe.VMConfig")));
+		SettingsManager manager = new SettingsManager("system", Path.Combine(Repo, "CalnoVik.Locura", "LocuraPersonalMediaServer.exe"));
+		manager.ReadSettings(new XmlSettingsParser(Path.Combine(Repo, "CalnoVik.Locura", "LocuraPersonalMediaServer.exe.VMConfig")));
 		return manager;
 	}
 
@@ -103,7 +103,7 @@ public class HandlerTests
 		foreach (string dir in browser["allowedDirs"].Split(';'))
 		{
 			// Template.Read: templateRoot + selectedTemplate + "\" + section (virtual directory) + view (requested title) + ".vmfbt".
-			string path = Path.Combine(Repo, "004_CalnoVik", "templates", client["selectedTemplate"], dir.TrimStart('/') + "index.vmfbt");
+			string path = Path.Combine(Repo, "CalnoVik.Locura", "templates", client["selectedTemplate"], dir.TrimStart('/') + "index.vmfbt");
 			string text = File.ReadAllText(path);
 			ScriptSection section = new ScriptSection(text.Substring(text.IndexOf("<vm:section")), 1, 0);
 			Assert.Equal("directory", section.Attributes["type"]);

@@ -12,7 +12,7 @@ using Xunit;
 public class InstallerTests : IDisposable
 {
 	static readonly string Bin = Path.GetDirectoryName(typeof(InstallerTests).Assembly.Location);
-	static readonly string Fixture = Path.Combine(Bin, "..", "..", "004_CalnoVik", "LocuraPersonalMediaServer.exe.VMConfig");
+	static readonly string Fixture = Path.Combine(Bin, "..", "..", "CalnoVik.Locura", "LocuraPersonalMediaServer.exe.VMConfig");
 	readonly string dir = Path.Combine(Path.GetTempPath(), "setup-" + Guid.NewGuid().ToString("N"));
 	string Config => Path.Combine(dir, "LocuraPersonalMediaServer.exe.VMConfig");
 	string Setup => Path.Combine(dir, "CalnoVik.Setup.dll");
