@@ -73,11 +73,11 @@ namespace IXRANEX.Web
 		{
 			customHandlerDefinitions = new Hashtable( null, new CaseInsensitiveComparer() );
 
-			SettingsList		handlerSettigList	= settingsManager.GetSettingsList("//system/server/customHandlers");
+			SettingsList		handlerSettingList	= settingsManager.GetSettingsList("//system/server/customHandlers");
 			string[]			allowedDirs;
 			CustomHandlerDefinition	customHandlerDefinition;
 			
-			foreach( Settings handlerSetting in handlerSettigList )
+			foreach( Settings handlerSetting in handlerSettingList )
 			{
 				allowedDirs = null;
 

@@ -218,18 +218,17 @@ namespace IXRANEX.Web
 
 		private bool SendData( byte[] data )
 		{
-			bool	val		= false;
+			bool	success	= false;
 
 			try
 			{
-				val = context.Socket.Connected;
+				success = context.Socket.Connected;
 
-				if( val )
+				if( success )
 				{
-					int		result	= context.Socket.Send(data);
-					val				= (result > -1);
+					success			= (context.Socket.Send(data) > -1);
 
-					if( !val )
+					if( !success )
 					{
 						Publisher.PublishMessage( new Exception("Some data was unable to be sent over the socket.") );
 					}
@@ -238,10 +237,10 @@ namespace IXRANEX.Web
 			catch( Exception e )
 			{
 				Publisher.PublishMessage(e);
-				val = false;
+				success = false;
 			}
 
-			return val;
+			return success;
 		}
 
 		private bool SendHeader( string contentType )

@@ -51,7 +51,7 @@ namespace IXRANEX.Web
 			{
 				string[]		parameters	= queryString.Split('&');
 
-				Hashtable		h			= new Hashtable(CaseInsensitiveHashCodeProvider.Default, CaseInsensitiveComparer.Default);
+				Hashtable		valueLists	= new Hashtable(CaseInsensitiveHashCodeProvider.Default, CaseInsensitiveComparer.Default);
 		
 				foreach( string parameter in parameters )
 				{
@@ -62,19 +62,19 @@ namespace IXRANEX.Web
 
 					string[]	pieces		= parameter.Split('=');
 
-					if( !h.ContainsKey( pieces[0] ) )
+					if( !valueLists.ContainsKey( pieces[0] ) )
 					{
-						h.Add( pieces[0], new ArrayList() );
+						valueLists.Add( pieces[0], new ArrayList() );
 					}
 
-					((ArrayList) h[pieces[0]]).Add( (pieces.Length > 1) ? pieces[1] : "" );
+					((ArrayList) valueLists[pieces[0]]).Add( (pieces.Length > 1) ? pieces[1] : "" );
 				}
 				
-				ArrayList		keys		= new ArrayList(h.Keys);
+				ArrayList		keys		= new ArrayList(valueLists.Keys);
 
 				foreach( string key in keys )
 				{
-					strings.Add( key, ((ArrayList) h[key]).ToArray(typeof(string)) );
+					strings.Add( key, ((ArrayList) valueLists[key]).ToArray(typeof(string)) );
 				}
 			}
 		}
