@@ -36,9 +36,9 @@ namespace CalnoVik.Web
       Settings wrk = this.settingsManager.GetSettings(
         "//system/server", null, "license");
       this.queryID = wrk["vmaid"];
-      Settings wrk2 = this.settingsManager.GetSettings(
+      Settings scriptingSettings = this.settingsManager.GetSettings(
         "//system", null, "scripting");
-      this.scriptingFileType = wrk2["fileType"];
+      this.scriptingFileType = scriptingSettings["fileType"];
     }
 
     /// <summary>
