@@ -89,9 +89,9 @@ namespace CalnoVik.Common
 
         public static string GetFileText(string filename)
         {
-            TextReader aspxReader = File.OpenText(filename);
-            string fileText = aspxReader.ReadToEnd();
-            aspxReader.Close();
+            TextReader reader = File.OpenText(filename);
+            string fileText = reader.ReadToEnd();
+            reader.Close();
             return fileText;
         }
 	}

@@ -22,28 +22,28 @@ namespace CalnoVik.Common.MetaData
             byte[] buffer = new byte[500];
             reader.BaseStream.Seek(-buffer.Length, SeekOrigin.End);
             reader.Read(buffer,0,buffer.Length);
-            string s = Encoding.Default.GetString(buffer);
+            string text = Encoding.Default.GetString(buffer);
             // Double nulls become a marker that ends the title; single nulls are removed.
-            s = s.Replace("\0\0","ÿ").Replace("\0","");
-            s = s.Substring(s.LastIndexOf("*") + 3);
-            string t = s.Substring(0, s.IndexOf("ÿ"));
+            text = text.Replace("\0\0","ÿ").Replace("\0","");
+            text = text.Substring(text.LastIndexOf("*") + 3);
+            string title = text.Substring(0, text.IndexOf("ÿ"));
             int count = 0;
             bool valid = true;
-            byte[] tBytes = Encoding.Default.GetBytes(t);
-            for (int i = 0; i < tBytes.Length; i++)
+            byte[] titleBytes = Encoding.Default.GetBytes(title);
+            for (int i = 0; i < titleBytes.Length; i++)
             {
-                if (tBytes[i] == 32 || (tBytes[i] > 47 && tBytes[i] < 58) || (tBytes[i] > 64 && tBytes[i] < 91) || (tBytes[i] > 96 && tBytes[i] < 123))
+                if (titleBytes[i] == 32 || (titleBytes[i] > 47 && titleBytes[i] < 58) || (titleBytes[i] > 64 && titleBytes[i] < 91) || (titleBytes[i] > 96 && titleBytes[i] < 123))
                 {
                     count++;
                 }
                 // Any byte outside the printable range rejects the whole title.
-                valid = tBytes[i] >= 32 && tBytes[i] < 166;
+                valid = titleBytes[i] >= 32 && titleBytes[i] < 166;
                 if (!valid) break;
             }
             // At least half of the bytes must be letters, digits or spaces to accept the title.
-            if (valid && tBytes.Length * 0.5 <= count)
+            if (valid && titleBytes.Length * 0.5 <= count)
             {
-                metaItems.Add("title", t);
+                metaItems.Add("title", title);
             }
         }
     }
