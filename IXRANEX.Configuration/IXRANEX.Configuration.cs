@@ -311,7 +311,7 @@ namespace IXRANEX.Configuration
 		private XmlDocument GetXmlDocument()
 		{
 			XmlDocument document = null;
-			bool settingsLoaded = false;
+			bool fileExists = false;
 
 			document = new XmlDocument();
 			document.PreserveWhitespace = true;
@@ -319,10 +319,10 @@ namespace IXRANEX.Configuration
 
 			//do try to load xml settings file
 			string realFilename = filename;
-			settingsLoaded = File.Exists(realFilename);
+			fileExists = File.Exists(realFilename);
 
 			// Load the settings document.
-			if (settingsLoaded)
+			if (fileExists)
 			{
 				try
 				{

@@ -46,17 +46,17 @@ namespace IXRANEX.Configuration {
         public Settings GetSettings( string path, string filter ) { return( GetSettings( path, filter, null ) ); }
         public Settings GetSettings( string path, string filter, string key ) {
             SettingsList parentSettingsList = GetSettingsList( path, filter );
-            Settings newSettings = null;
+            Settings settings = null;
             if (parentSettingsList != null) {
                 if (parentSettingsList.Count > 0) {
                     // With a key, takes the first entry the list returns for that key; without
                     // one, takes the list's first Settings.
-                    newSettings = (key != null) ? parentSettingsList[key][0] : parentSettingsList[0];
+                    settings = (key != null) ? parentSettingsList[key][0] : parentSettingsList[0];
                 } else {
                     throw new Exception( "The SettingsList at the specified path does not contain any Settings objects." );
                 }
             }
-            return( newSettings );
+            return( settings );
         }
 
         public SettingsList GetSettingsList( string path ) { return( GetSettingsList( path, null ) ); }
