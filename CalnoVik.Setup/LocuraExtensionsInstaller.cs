@@ -32,10 +32,10 @@ namespace CalnoVik.Setup
 			MediaFoldersDialog mediaDialog = new MediaFoldersDialog();
 			WebSettingsDialog webDialog = new WebSettingsDialog();
 			LicenseKeyDialog licenseDialog = new LicenseKeyDialog();
-			InternetSettingsDialog isDialog = new InternetSettingsDialog();
+			InternetSettingsDialog internetDialog = new InternetSettingsDialog();
 
 
-			// we only use isDialog if we're running on winXP SP1
+			// we only use internetDialog if we're running on winXP SP1
 			// if we're on XP (major == 5 && minor == 1), we'll also be on SP1, by the way
 			bool isXPSP1 = ((Environment.OSVersion.Platform == PlatformID.Win32NT)
 				&& (Environment.OSVersion.Version.Major == 5)
@@ -50,7 +50,7 @@ namespace CalnoVik.Setup
 			dialogs[0] = mediaDialog;
 			dialogs[1] = webDialog;
 			if (isXPSP1)
-				dialogs[2] = (Form)isDialog;
+				dialogs[2] = internetDialog;
 			// The licence dialog always goes last. With the firewall dialog present that is index
 			// 3, without it index 2.
 			dialogs[dialogCount - 1] = licenseDialog;
@@ -84,7 +84,7 @@ namespace CalnoVik.Setup
 
 			manager.ReadSettings(parser);
 
-			// The last argument appears to name the child node under //system/server whose key and
+			// The last argument names the child node under //system/server whose key and
 			// vmaid are set.
 			Settings settings = manager.GetSettings("//system/server", null, "license");
 			settings["key"] = key;
@@ -159,7 +159,7 @@ namespace CalnoVik.Setup
 				DirectoryInfo(Assembly.GetExecutingAssembly().Location).Parent.FullName + "\\Readme.htm";
 
 			if (isXPSP1)
-				AddFirewallException(isDialog.EnableFirewallException);
+				AddFirewallException(internetDialog.EnableFirewallException);
 
 			ShowUrlInfo(webDialog.Url);
 			
@@ -184,12 +184,12 @@ namespace CalnoVik.Setup
 
 			// Removes the extension from the assembly path to get the base name of the
 			// .InstallState file.
-			string csDiscoverdExe = Context.Parameters["assemblypath"];
-			if (csDiscoverdExe.LastIndexOf(".") != -1)
-				csDiscoverdExe = csDiscoverdExe.Substring(0, csDiscoverdExe.LastIndexOf("."));
+			string assemblyBasePath = Context.Parameters["assemblypath"];
+			if (assemblyBasePath.LastIndexOf(".") != -1)
+				assemblyBasePath = assemblyBasePath.Substring(0, assemblyBasePath.LastIndexOf("."));
 
-			if(File.Exists(csDiscoverdExe + ".InstallState")) // in case we haven't installed some components
-				File.Delete(csDiscoverdExe + ".InstallState");
+			if(File.Exists(assemblyBasePath + ".InstallState")) // in case we haven't installed some components
+				File.Delete(assemblyBasePath + ".InstallState");
 
 			string[] tmpFiles = Directory.GetFiles(path, "*.tmp");
 			foreach (string tmpFile in tmpFiles)
