@@ -34,8 +34,8 @@ namespace CalnoVik.Scripting
 
         public int GetMatchingFilesCount(DirectoryInfo directory, string[] patterns, bool recursive)
         {
-            Common.DirectoryDetail diredt = new CalnoVik.Common.DirectoryDetail(directory);
-            return diredt.GetMatchingFilesCount(patterns, recursive);
+            Common.DirectoryDetail directoryDetail = new CalnoVik.Common.DirectoryDetail(directory);
+            return directoryDetail.GetMatchingFilesCount(patterns, recursive);
         }
     }
 
@@ -69,10 +69,10 @@ namespace CalnoVik.Scripting
                     body = m.Groups[3].Value;
                     // Each chunk may hold several name="value" pairs, and each pair is added in
                     // order. Duplicate names are kept as multiple values under one key.
-                    Regex regEx2 = new Regex("(\\S*)=\\\"([^\\\"]*?)\\\"");
+                    Regex regexAttribute = new Regex("(\\S*)=\\\"([^\\\"]*?)\\\"");
                     foreach (Capture capture in m.Groups[2].Captures)
                     {
-                        for (Match attMatch = regEx2.Match(capture.Value); attMatch.Success; attMatch = attMatch.NextMatch())
+                        for (Match attMatch = regexAttribute.Match(capture.Value); attMatch.Success; attMatch = attMatch.NextMatch())
                             attributes.Add(attMatch.Groups[1].Value, attMatch.Groups[2].Value);
                     }
                 }
