@@ -72,28 +72,26 @@ namespace IXRANEX.Scripting {
 
 
 		public IVsaCodeItem CreateCodeItem( string itemName) {
-			IVsaCodeItem ici = (IVsaCodeItem)engine.Items.CreateItem( itemName, VsaItemType.Code, VsaItemFlag.Class);
-			return	ici;
+			return	(IVsaCodeItem)engine.Items.CreateItem( itemName, VsaItemType.Code, VsaItemFlag.Class);
 		}
 
 		public IVsaReferenceItem CreateReference( string assemblyName) {
-			IVsaReferenceItem iri = (IVsaReferenceItem)engine.Items.CreateItem( assemblyName, VsaItemType.Reference, VsaItemFlag.None);
-			iri.AssemblyName = assemblyName;
-			return	iri;
+			IVsaReferenceItem referenceItem = (IVsaReferenceItem)engine.Items.CreateItem( assemblyName, VsaItemType.Reference, VsaItemFlag.None);
+			referenceItem.AssemblyName = assemblyName;
+			return	referenceItem;
 		}
 
 		public virtual IVsaGlobalItem CreateGlobalItem( string itemName, object instance, bool isAnEventSource) {
-			IVsaGlobalItem ivggi = null;
+			IVsaGlobalItem globalItem = null;
 			if ( globalObjects.ContainsKey( itemName)) {
 				globalObjects[itemName] = instance;
-				ivggi = (IVsaGlobalItem)engine.Items[itemName];
+				globalItem = (IVsaGlobalItem)engine.Items[itemName];
 			} else {
-				ivggi = (IVsaGlobalItem)engine.Items.CreateItem( itemName, VsaItemType.AppGlobal, VsaItemFlag.None);
+				globalItem = (IVsaGlobalItem)engine.Items.CreateItem( itemName, VsaItemType.AppGlobal, VsaItemFlag.None);
 				globalObjects.Add( itemName, instance);
 			}
-			string fullName = instance.GetType().FullName;
-			ivggi.TypeString = fullName;
-			return	ivggi;
+			globalItem.TypeString = instance.GetType().FullName;
+			return	globalItem;
 		}
 
 		public virtual void UpdateGlobalItem( string itemName, object instance) {
@@ -146,9 +144,9 @@ namespace IXRANEX.Scripting {
 		}
 		
 		public void RunSingle( string itemName, string script) {
-			IVsaCodeItem ici = CreateCodeItem( itemName);
-			if ( ici != null) {
-				ici.SourceText = script;
+			IVsaCodeItem codeItem = CreateCodeItem( itemName);
+			if ( codeItem != null) {
+				codeItem.SourceText = script;
 				Run();
 			}
 		}
