@@ -29,11 +29,9 @@ namespace CalnoVik.Web.Handlers
 		internal void ProcessChildItems(System.IO.DirectoryInfo processFolder, HttpContext context, NameValueCollection passOnValues)
 		{
 			int offset = 0;
-			EmbeddedTextItem embeddedItem;
 
-			foreach (EmbeddedTextItem tempLoopVar_embeddedItem in embeddedItems)
+			foreach (EmbeddedTextItem embeddedItem in embeddedItems)
 			{
-				embeddedItem = tempLoopVar_embeddedItem;
 				if (passOnValues != null)
 				{
 					foreach (string key in passOnValues.Keys)
