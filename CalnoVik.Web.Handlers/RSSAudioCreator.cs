@@ -17,15 +17,15 @@ namespace CalnoVik.Web.Handlers
 			base.SetProperties(file);
 			try
 			{
-				FileStream fr = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
-				BinaryReader br = new BinaryReader(fr);
+				FileStream fileStream = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
+				BinaryReader reader = new BinaryReader(fileStream);
 				// Files of 128 bytes or less cannot hold a tag and keep the names from the file
 				// name.
-				if ( fr.Length > 128 )
+				if ( fileStream.Length > 128 )
 				{
 					byte[] lastBytes = new byte[128];
-					br.BaseStream.Seek(fr.Length - lastBytes.Length, SeekOrigin.Begin);
-					br.Read(lastBytes, 0, lastBytes.Length);
+					reader.BaseStream.Seek(fileStream.Length - lastBytes.Length, SeekOrigin.Begin);
+					reader.Read(lastBytes, 0, lastBytes.Length);
 					string lastBytesString = Encoding.UTF8.GetString(lastBytes);
 					// Fields sit at fixed offsets: title from byte 3 for 30 bytes, author from
 					// byte 33 for 30 bytes; text is cut at the first null.
@@ -44,8 +44,8 @@ namespace CalnoVik.Web.Handlers
 						this.description = this.title;
 					}
 				}
-				br.Close();
-				fr.Close();
+				reader.Close();
+				fileStream.Close();
 			}
 			catch{}
 		}
