@@ -92,9 +92,9 @@ namespace CalnoVik.Web.Handlers
 
         private void SendImage(System.Drawing.Image original, double percent)
         {
-            int height = (int)(original.Height * ((double)percent / 100));
+            int height = (int)(original.Height * (percent / 100));
             if (height == 0) height = 1;
-            int width = (int)(original.Width * ((double)percent / 100));
+            int width = (int)(original.Width * (percent / 100));
             if (width == 0) width = 1;
 
             SendImage(original, width, height);

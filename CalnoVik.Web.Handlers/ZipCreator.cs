@@ -26,12 +26,12 @@ namespace CalnoVik.Web.Handlers
         public override void ProcessRequest()
         {
             string[] patterns = context.Request.ClientSettings.FileTypeSettings["file"].FilePatterns;
-            FileSystemDetail systemDetail = new FileDetail(root);
-            FileSystemInfo[] objects = systemDetail.GetFileSystemObjects(patterns, true);
+            FileSystemDetail fileDetail = new FileDetail(root);
+            FileSystemInfo[] files = fileDetail.GetFileSystemObjects(patterns, true);
 
             long size = 0L;
 
-            foreach (FileSystemInfo fileInfo in objects)
+            foreach (FileSystemInfo fileInfo in files)
                 size += ((FileInfo)fileInfo).Length;
 
             context.Response.Buffer = size <= MaxFileLenthBuffered;
@@ -39,7 +39,7 @@ namespace CalnoVik.Web.Handlers
             context.Response.ContentType = "application/x-zip-compressed";
             context.Response.AppendHeader("Content-Disposition", "inline; filename=\"" + name + ".zip\"");
 
-            CompressZip(context.Response.OutputStream, objects, ZipFilePathInfoType.RelativePath, root.FullName);
+            CompressZip(context.Response.OutputStream, files, ZipFilePathInfoType.RelativePath, root.FullName);
         }
 
         // Zip files
