@@ -37,11 +37,11 @@ namespace IXRANEX.Web.Handlers
 		}
 		private void CreatePlaylist(DirectoryInfo root, string[] patterns)
 		{
-			FileSystemDetail md = new FileDetail(root);
-			FileSystemInfo[] items = md.GetFileSystemObjects(patterns);
-			foreach (FileSystemInfo inf in items)
+			FileSystemDetail fileDetail = new FileDetail(root);
+			FileSystemInfo[] items = fileDetail.GetFileSystemObjects(patterns);
+			foreach (FileSystemInfo item in items)
 			{
-				FileInfo file = (FileInfo) inf;
+				FileInfo file = (FileInfo) item;
 				if (file.Name.Substring(0,1) == ".")
 					continue;
 				string location = "http://" + context.Request.ServerVariables["host"] + UrlEncodePath(context.Request.RequestedFile.WebFolder + file.FullName.Substring(context.Request.RequestedFile.LocalFolder.Length));
@@ -51,11 +51,11 @@ namespace IXRANEX.Web.Handlers
 				if (file.LastWriteTime > lastModified)
 					lastModified = file.LastWriteTime;
 			}
-			FileSystemDetail dirFd = new DirectoryDetail(root);
-			FileSystemInfo[] dirSearch = dirFd.GetFileSystemObjects(patterns);
-			foreach (FileSystemInfo inf in dirSearch)
+			FileSystemDetail dirDetail = new DirectoryDetail(root);
+			FileSystemInfo[] subdirs = dirDetail.GetFileSystemObjects(patterns);
+			foreach (FileSystemInfo subdir in subdirs)
 			{
-				CreatePlaylist((DirectoryInfo) inf, patterns);
+				CreatePlaylist((DirectoryInfo) subdir, patterns);
 			}
 		}
 	}

@@ -43,7 +43,7 @@ namespace IXRANEX.Web.Handlers {
 				return;
 			}
 
-			System.Reflection.Assembly current = System.Reflection.Assembly.GetExecutingAssembly();
+			System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
 
 			string type = null;
 			if (context.Request.QueryString["format"] != null)
@@ -63,20 +63,20 @@ namespace IXRANEX.Web.Handlers {
 				type = type.Substring(0, 1).ToUpper() + type.Substring(1).ToLower() + "Creator";
 			}
 			// Checked first because CreateInstance would otherwise yield null for an unknown name.
-			if ((type == null) || (current.GetType("IXRANEX.Web.Handlers." + type) == null))
+			if ((type == null) || (assembly.GetType("IXRANEX.Web.Handlers." + type) == null))
 			{
 				throw new Exception("Either the type of Playlist Builder was not specified or was invalid.");
 			}
 
-			MediaListCreator lc;
+			MediaListCreator creator;
 			object[] arguments= new object[2];
 			arguments[0]=context;
 			arguments[1]=ifModifiedSince;
 			// The class needs a constructor taking the context, then the date, and must derive
 			// from MediaListCreator or the cast throws.
-			lc = (MediaListCreator)current.CreateInstance("IXRANEX.Web.Handlers." + type, false, System.Reflection.BindingFlags.CreateInstance, null, arguments, null, null);
+			creator = (MediaListCreator)assembly.CreateInstance("IXRANEX.Web.Handlers." + type, false, System.Reflection.BindingFlags.CreateInstance, null, arguments, null, null);
 			// Provide output
-			lc.Create();
+			creator.Create();
 		}
 	}
 }

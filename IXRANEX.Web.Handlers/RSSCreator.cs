@@ -54,9 +54,9 @@ namespace IXRANEX.Web.Handlers
 		protected void CreateFeedItemTags(DirectoryInfo root, string[] patterns, string link)
 		{
 			FileSystemInfo[] items = GetFiles(root, patterns);
-			foreach (FileSystemInfo inf in items)
+			foreach (FileSystemInfo item in items)
 			{
-				FileInfo file = (FileInfo) inf;
+				FileInfo file = (FileInfo) item;
 				if (file.Name.Substring(0,1) == ".")
 					continue;
 				SetProperties(file);
@@ -72,19 +72,19 @@ namespace IXRANEX.Web.Handlers
 		protected virtual string GetFeedImage(DirectoryInfo searchDir)
 		{
 			string img = null;
-			FileSystemDetail fileFd = new FileDetail(searchDir);
-			FileSystemInfo[] fileSearch = fileFd.GetFileSystemObjects(GetFilePatterns(FilePatternType.Image));
-			if (fileSearch.Length > 0)
+			FileSystemDetail fileDetail = new FileDetail(searchDir);
+			FileSystemInfo[] matchingFiles = fileDetail.GetFileSystemObjects(GetFilePatterns(FilePatternType.Image));
+			if (matchingFiles.Length > 0)
 			{
 				img = "http://" + context.Request.ServerVariables["host"] + (UrlEncodePath(context.Request.RequestedFile.WebFolder));
 				if (searchDir.FullName.Length > root.FullName.Length)
 					img += (UrlEncodePath(searchDir.FullName.Substring(root.FullName.Length) + "/"));
-				img += UrlEncodePath(fileSearch[0].Name);
+				img += UrlEncodePath(matchingFiles[0].Name);
 			}
 			else
 			{
-				DirectoryInfo[] dirSearch = searchDir.GetDirectories();
-				foreach (DirectoryInfo dir in dirSearch)
+				DirectoryInfo[] subDirs = searchDir.GetDirectories();
+				foreach (DirectoryInfo dir in subDirs)
 				{
 					img = GetFeedImage(dir);
 					if (img != null)
@@ -155,8 +155,8 @@ namespace IXRANEX.Web.Handlers
 
 		protected FileSystemInfo[] GetFiles(DirectoryInfo root, string[] patterns)
 		{
-			FileSystemDetail fileFd = new FileDetail(root);
-			FileSystemInfo[] fileSearch = fileFd.GetFileSystemObjects(patterns, true);
+			FileSystemDetail fileDetail = new FileDetail(root);
+			FileSystemInfo[] allFiles = fileDetail.GetFileSystemObjects(patterns, true);
 			FileSystemInfo[] limitedResults = null;
 			int limit = -1;
 			string randomizeMax = context.Request.ClientSettings.CustomHandlerSettings["randomizeMax"];
@@ -168,26 +168,26 @@ namespace IXRANEX.Web.Handlers
 				}
 				catch{}
 			}
-			if ( (limit != -1) && fileSearch.Length >= limit )
+			if ( (limit != -1) && allFiles.Length >= limit )
 			{
-				System.Collections.ArrayList usedIndices = new System.Collections.ArrayList();
+				System.Collections.ArrayList usedFiles = new System.Collections.ArrayList();
 				limitedResults = new FileSystemInfo[limit];
 				Random rand = new Random();
 				int i = 0;
 				while ( i < limit )
 				{
-					int inx = rand.Next(fileSearch.Length);
-					if (!usedIndices.Contains( fileSearch[inx] ))
+					int fileIndex = rand.Next(allFiles.Length);
+					if (!usedFiles.Contains( allFiles[fileIndex] ))
 					{
-						limitedResults[i] = fileSearch[inx];
-						usedIndices.Add( fileSearch[inx] );
+						limitedResults[i] = allFiles[fileIndex];
+						usedFiles.Add( allFiles[fileIndex] );
 						i++;
 					}
 				}
 			}
 			else
 			{
-				limitedResults = fileSearch;
+				limitedResults = allFiles;
 			}
 			return limitedResults;
 		}

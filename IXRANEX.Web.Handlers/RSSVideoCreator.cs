@@ -27,18 +27,18 @@ namespace IXRANEX.Web.Handlers
 				string data = System.Text.Encoding.UTF8.GetString(asf);
 				data = data.Replace("\0\0", "ÿ").Replace("\0", "");
 				data = data.Substring(data.LastIndexOf("*") + 3);
-				string unitialedData = data.Substring(0, data.IndexOf("ÿ"));
-				byte[] testArray = System.Text.Encoding.UTF8.GetBytes(unitialedData);
+				string titleText = data.Substring(0, data.IndexOf("ÿ"));
+				byte[] titleBytes = System.Text.Encoding.UTF8.GetBytes(titleText);
 				bool checkMatch = true;
-				foreach (Byte test in testArray)
+				foreach (Byte titleByte in titleBytes)
 				{
-					checkMatch = (test > 20);
+					checkMatch = (titleByte > 20);
 					if (!checkMatch)
 						break;
 				}
 				if (checkMatch)
 				{
-					title = unitialedData;
+					title = titleText;
 					description = title;
 				}
 			}

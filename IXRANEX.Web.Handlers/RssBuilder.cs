@@ -27,7 +27,7 @@ namespace IXRANEX.Web.Handlers {
 				context.Response.StatusCode = StatusCode.NotModified;
 				return ;
 			}
-			System.Reflection.Assembly current = System.Reflection.Assembly.GetExecutingAssembly();
+			System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
 			string type = null;
 			if(context.Request.QueryString["type"] != null) {
 				// Make sure it is only one (and only the first)
@@ -42,18 +42,18 @@ namespace IXRANEX.Web.Handlers {
 				// For example "news" becomes "RSSNewsCreator", whatever its original casing.
 				type = "RSS" + type.Substring(0, 1).ToUpper() + type.Substring(1).ToLower() + "Creator";
 			}
-			if((type == null) || (current.GetType("IXRANEX.Web.Handlers." + type) == null)) {
+			if((type == null) || (assembly.GetType("IXRANEX.Web.Handlers." + type) == null)) {
 				throw new System.Exception("Either the type of RSS Builder was not specified or was invalid.");
 			}
-			RSSCreator lc;
+			RSSCreator creator;
 			System.Object[] arguments = new System.Object[2];
 			arguments[0] = context;
 			arguments[1] = ifModifiedSince;
 			// The created class must take the context and date in that order and derive from
 			// RSSCreator.
-			lc = (RSSCreator)current.CreateInstance("IXRANEX.Web.Handlers." + type, false, System.Reflection.BindingFlags.CreateInstance, null, arguments, null, null);
+			creator = (RSSCreator)assembly.CreateInstance("IXRANEX.Web.Handlers." + type, false, System.Reflection.BindingFlags.CreateInstance, null, arguments, null, null);
 			// Provide output
-			lc.Create();
+			creator.Create();
 		}
 	}
 }
