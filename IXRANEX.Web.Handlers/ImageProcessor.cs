@@ -82,10 +82,10 @@ namespace IXRANEX.Web.Handlers
         {
             using (Image original = Image.FromFile(filename))
             {
-                double scaleFactor = (double)width / (double)original.Width;
-                if (((double)height / (double)original.Height) < scaleFactor)
+                double scaleFactor = (double)width / original.Width;
+                if (((double)height / original.Height) < scaleFactor)
                 {
-                    scaleFactor = (double)height / (double)original.Height;
+                    scaleFactor = (double)height / original.Height;
                 }
                 scaleFactor *= 100;
 
