@@ -2274,10 +2274,10 @@ namespace CalnoVik.Configuration.UI
 		{
 			Rectangle rect = tabControl.GetTabRect(tabControl.TabPages.Count - 1);
 
-			RectangleF blankSpace = new RectangleF((float)(rect.X + rect.Width), (float)(rect.Y - 5), (float)(tabControl.Width - (rect.X + rect.Width)), (float)(rect.Height + 5));
+			RectangleF blankSpace = new RectangleF(rect.X + rect.Width, rect.Y - 5, tabControl.Width - (rect.X + rect.Width), rect.Height + 5);
 			if ( tabControl.Parent.BackgroundImage != null )
 			{
-				RectangleF source = new RectangleF((float)(blankSpace.X + tabControl.Left), (float)(blankSpace.Y + tabControl.Top), blankSpace.Width, blankSpace.Height);
+				RectangleF source = new RectangleF(blankSpace.X + tabControl.Left, blankSpace.Y + tabControl.Top, blankSpace.Width, blankSpace.Height);
 				e.Graphics.DrawImage(tabControl.Parent.BackgroundImage, blankSpace, source, GraphicsUnit.Pixel);
 			}
 			else
@@ -2369,13 +2369,13 @@ namespace CalnoVik.Configuration.UI
 		private Image CreateImageFromText(string text, int width, int height)
 		{
 			Bitmap bitmap = new Bitmap(width, height);
-			Graphics image = Graphics.FromImage(bitmap);
+			Graphics graphics = Graphics.FromImage(bitmap);
 			Font font = new Font("Verdana", 10, FontStyle.Bold, GraphicsUnit.Point);
-			image.Clear(Color.White);
-			image.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
-			image.DrawString(text, font, new SolidBrush(Color.Black), 0, 0);
-			image.Flush();
-			return (Image) bitmap;
+			graphics.Clear(Color.White);
+			graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+			graphics.DrawString(text, font, new SolidBrush(Color.Black), 0, 0);
+			graphics.Flush();
+			return bitmap;
 		}
 
 		private void EnableListButtons(int selectedItemCount, System.Windows.Forms.Control addText, System.Windows.Forms.Button add, System.Windows.Forms.Button edit, System.Windows.Forms.Button remove)
@@ -3302,9 +3302,9 @@ namespace CalnoVik.Configuration.UI
 		private void LoadConfigurationsClients()
 		{
 			this.populatingClients = true;
-			Settings globalSettings = this.settingsManager.GetSettings("//system", null, "clients");
+			Settings clients = this.settingsManager.GetSettings("//system", null, "clients");
 			this.currentClient.Items.Clear();
-			foreach ( Settings settings in globalSettings.ChildList )
+			foreach ( Settings settings in clients.ChildList )
 			{
 				int index = this.currentClient.Items.Add(settings.GetValue("name", true));
 				if ( ((string) this.currentClient.Items[index]).ToLower() == "default" )
@@ -3341,8 +3341,8 @@ namespace CalnoVik.Configuration.UI
 			this.clientFileTypes.Items.Clear();
 
 			// find the client
-			Settings globalSettings = this.settingsManager.GetSettings("//system", null, "clients");
-			foreach ( Settings settings in globalSettings.ChildList )
+			Settings clients = this.settingsManager.GetSettings("//system", null, "clients");
+			foreach ( Settings settings in clients.ChildList )
 			{
 				string name = settings["name"].ToLower();
 				if ( name == "default" || name == this.currentClient.Text.ToLower() )
@@ -3535,19 +3535,19 @@ namespace CalnoVik.Configuration.UI
 		private void SaveConfigurationsCurrentClient()
 		{
 			bool found = false;
-			Settings globalSettings = this.settingsManager.GetSettings("//system", null, "clients");
-			foreach ( Settings settings in globalSettings.ChildList )
+			Settings clients = this.settingsManager.GetSettings("//system", null, "clients");
+			foreach ( Settings settings in clients.ChildList )
 			{
 				string name = settings["name"].ToLower();
 				if ( name == this.currentClientName.ToLower() )
 				{
 					if ( this.currentClientName != this.clientName.Text )
 					{
-						for ( int item = 0; item < this.currentClient.Items.Count; ++item )
+						for ( int index = 0; index < this.currentClient.Items.Count; ++index )
 						{
-							if ( (string) this.currentClient.Items[item] == this.currentClientName )
+							if ( (string) this.currentClient.Items[index] == this.currentClientName )
 							{
-								this.currentClient.Items[item] = this.clientName.Text;
+								this.currentClient.Items[index] = this.clientName.Text;
 								break;
 							}
 						}
@@ -3561,7 +3561,7 @@ namespace CalnoVik.Configuration.UI
 			if ( !found )
 			{
 				Settings settings = new Settings(this.clientName.Text, this.clientName.Text + " Specific Settings");
-				this.settingsManager.AttachSettings(settings, globalSettings.ChildList);
+				this.settingsManager.AttachSettings(settings, clients.ChildList);
 				this.SaveConfigurationsCurrentClientInfo(settings);
 			}
 		}
@@ -3589,12 +3589,12 @@ namespace CalnoVik.Configuration.UI
 			bool folderBrowserExisted = false;
 			bool rssBuilderExisted = false;
 			Settings handlers = null;
-			foreach ( Settings handler in clientChildList )
+			foreach ( Settings section in clientChildList )
 			{
-				if ( handler.Name == "customHandlers" )
+				if ( section.Name == "customHandlers" )
 				{
-					handlers = handler;
-					foreach ( Settings customHandler in handler.ChildList )
+					handlers = section;
+					foreach ( Settings customHandler in section.ChildList )
 					{
 						if ( customHandler["name"].ToLower() == "folderbrowser" )
 						{
@@ -3610,16 +3610,16 @@ namespace CalnoVik.Configuration.UI
 					break;
 				}
 			}
-			bool folderBrowser = this.ControlHasValue(this.clientTemplateRoot) || this.ControlHasValue(this.clientSelectedTemplate) || this.ControlHasValue(this.clientDirectoryMaxPerPage) || this.ControlHasValue(this.clientFileMaxPerPage) || this.ControlHasValue(this.clientEnableFolderCounts);
-			bool rssBrowser = this.ControlHasValue(this.clientRandomizeMax);
-			if ( handlers == null && (folderBrowser || rssBrowser) )
+			bool hasFolderBrowserValue = this.ControlHasValue(this.clientTemplateRoot) || this.ControlHasValue(this.clientSelectedTemplate) || this.ControlHasValue(this.clientDirectoryMaxPerPage) || this.ControlHasValue(this.clientFileMaxPerPage) || this.ControlHasValue(this.clientEnableFolderCounts);
+			bool hasRssBuilderValue = this.ControlHasValue(this.clientRandomizeMax);
+			if ( handlers == null && (hasFolderBrowserValue || hasRssBuilderValue) )
 			{
 				handlers = new Settings("customHandlers", "Special client specific stuff for the custom handlers.");
 				this.settingsManager.AttachSettings(handlers, clientChildList);
 			}
 			if ( !folderBrowserExisted )
 			{
-				if ( folderBrowser )
+				if ( hasFolderBrowserValue )
 				{
 					Settings handler = new Settings("customHandler");
 					this.settingsManager.AttachSettings(handler, handlers.ChildList);
@@ -3629,7 +3629,7 @@ namespace CalnoVik.Configuration.UI
 			}
 			if ( !rssBuilderExisted )
 			{
-				if ( rssBrowser )
+				if ( hasRssBuilderValue )
 				{
 					Settings handler = new Settings("customHandler");
 					this.settingsManager.AttachSettings(handler, handlers.ChildList);
@@ -3664,11 +3664,11 @@ namespace CalnoVik.Configuration.UI
 			}
 
 			Settings fileTypes = null;
-			foreach ( Settings fileType in clientChildList )
+			foreach ( Settings section in clientChildList )
 			{
-				if ( fileType.Name == "fileTypes" )
+				if ( section.Name == "fileTypes" )
 				{
-					fileTypes = fileType;
+					fileTypes = section;
 					break;
 				}
 			}
