@@ -158,7 +158,7 @@ namespace CalnoVik.Configuration.UI
 				default:
 					double number;
 					DateTime date;
-					result = (ValidationTypes)text.Tag == ValidationTypes.None || (text.Text != null && text.Text.Length > 0);
+					result = type == ValidationTypes.None || (text.Text != null && text.Text.Length > 0);
 					// Double and DateTime rows must also parse as their type.
 					result = result && (type != ValidationTypes.Double || double.TryParse(text.Text, out number)) && (type != ValidationTypes.DateTime || DateTime.TryParse(text.Text, out date));
 					// Drops the "text" prefix, so "text2" gives "2" and matches "label2" for the
@@ -246,15 +246,15 @@ namespace CalnoVik.Configuration.UI
 		{
 			get 
 			{
-				ArrayList l = new ArrayList();
+				ArrayList values = new ArrayList();
 				foreach (Control control in Controls) 
 				{
 					if (control.GetType() == typeof(TextBox)) 
 					{
-						l.Add(control.Text);
+						values.Add(control.Text);
 					}
 				}
-				return (string[])l.ToArray(typeof(string));
+				return (string[])values.ToArray(typeof(string));
 			}
 		}
 
