@@ -1993,8 +1993,8 @@ namespace IXRANEX.Configuration.UI
 
 				foreach (Settings client in clients.ChildList)
 				{
-					string clientName = client["name"].ToLower();
-					if (clientName == currentClientName.ToLower())
+					string name = client["name"].ToLower();
+					if (name == currentClientName.ToLower())
 					{
 						clients.ChildList.Remove(client);
 						settingsManager.WriteSettings(parser);
@@ -2782,7 +2782,7 @@ namespace IXRANEX.Configuration.UI
 			debugShowErrorDetail.Items.Clear();
 			// The combo lists every ShowErrorDetailTypes name and selects the one matching the
 			// stored text, ignoring case; when nothing matches, nothing is selected.
-			foreach (string item in (string[])Enum.GetNames(typeof(ShowErrorDetailTypes)))
+			foreach (string item in Enum.GetNames(typeof(ShowErrorDetailTypes)))
 			{
 				int index = debugShowErrorDetail.Items.Add(item);
 				if (((string)debugShowErrorDetail.Items[index]).ToLower() == showErrorDetail) debugShowErrorDetail.SelectedIndex = index;
@@ -2841,13 +2841,13 @@ namespace IXRANEX.Configuration.UI
 			Settings clients = settingsManager.GetSettings("//system", null, "clients");
 			foreach (Settings client in clients.ChildList)
 			{
-				string clientName = client["name"].ToLower();
+				string name = client["name"].ToLower();
 				// Both the Default entry and the selected client's entry are applied, each in
 				// stored order; defaultValue is true only for the Default entry while another
 				// client is shown.
-				if (clientName == "default" || clientName == currentClient.Text.ToLower())
+				if (name == "default" || name == currentClient.Text.ToLower())
 				{
-					bool defaultValue = clientName == "default" && currentClient.Text.ToLower() != "default";
+					bool defaultValue = name == "default" && currentClient.Text.ToLower() != "default";
 
 					this.SetControlValue(this.clientName, (string)client.GetValue("name", true), defaultValue);
 					// Later saves and removals match against currentClientName, so it records the
@@ -2987,10 +2987,10 @@ namespace IXRANEX.Configuration.UI
 			virtualDirList.Clear();
 			foreach (ListViewItem item in virtualDirs.Items)
 			{
-				Settings virtualDirs = new Settings("virtualDir");
-				virtualDirs.Add("directoryName", item.SubItems[0].Text);
-				virtualDirs.Add("path", item.SubItems[1].Text);
-				virtualDirList.Add(virtualDirs);
+				Settings virtualDir = new Settings("virtualDir");
+				virtualDir.Add("directoryName", item.SubItems[0].Text);
+				virtualDir.Add("path", item.SubItems[1].Text);
+				virtualDirList.Add(virtualDir);
 			}
 		}
 
@@ -3021,9 +3021,9 @@ namespace IXRANEX.Configuration.UI
 			Settings clients = settingsManager.GetSettings("//system", null, "clients");
 			foreach (Settings client in clients.ChildList)
 			{
-				string clientName = client["name"].ToLower();
+				string name = client["name"].ToLower();
 				// Matches on the name as loaded, so a renamed client still finds its entry.
-				if (clientName == currentClientName.ToLower())
+				if (name == currentClientName.ToLower())
 				{
 					// After a rename, the list entry and currentClientName take the new name as well.
 					if (currentClientName != this.clientName.Text)
