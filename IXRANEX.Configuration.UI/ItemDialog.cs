@@ -139,7 +139,7 @@ namespace IXRANEX.Configuration.UI
 				bool isValid = true;
                 foreach (Control text in Controls)
 				{
-                    if (((Control) text).GetType() == typeof (TextBox))
+                    if (text.GetType() == typeof (TextBox))
 						isValid = (!TextIsValid((TextBox) text))? false : isValid;
 				}
 
@@ -183,20 +183,20 @@ namespace IXRANEX.Configuration.UI
 
 					// "text" is four characters, so "text2" yields "2", which finds "label2",
 					// whose caption names the field in the message.
-					string controlName = text.Name.Substring(4);
-					string editText = null;
+					string index = text.Name.Substring(4);
+					string fieldName = null;
 
 					foreach (Control t in Controls)
 					{
-						if (t.Name == "label" + controlName)
+						if (t.Name == "label" + index)
 						{
-							editText = ((Label) t).Text;
+							fieldName = ((Label) t).Text;
 							break;
 						}
 					}
 
 					if (!isValid)
-						errorMessages += "The " + editText + " must have a valid value.\r\n";
+						errorMessages += "The " + fieldName + " must have a valid value.\r\n";
 
 					break;
 			}
@@ -308,18 +308,18 @@ namespace IXRANEX.Configuration.UI
 		{
 			// "button" is six characters, so the remainder is the row number shared with that
 			// row's "text" and "label" controls.
-			string controlName = ((Button) sender).Name.Substring(6);
+			string index = ((Button) sender).Name.Substring(6);
 			
 			TextBox text = null;
 			string browseText = null;
 
 			foreach (Control t in Controls)
 			{
-				if (t.Name == "text" + controlName)
+				if (t.Name == "text" + index)
 				{
 					text = (TextBox) t;
 				}
-				else if (t.Name == "label" + controlName)
+				else if (t.Name == "label" + index)
 				{
 					browseText = "Browse for " + t.Text;
 				}
