@@ -1160,7 +1160,7 @@ namespace IXRANEX.Configuration.UI
 		{
 			get
 			{
-				string returnValue = null;
+				string serverUrl = null;
 
 				// Resolves this machine's host name and takes the first address that is not the
 				// IPv4 loopback, so other machines on the network can use the link.
@@ -1169,23 +1169,23 @@ namespace IXRANEX.Configuration.UI
 				{
 					if (address.ToString() != "127.0.0.1")
 					{
-						returnValue = address.ToString();
+						serverUrl = address.ToString();
 						break;
 					}
 				}
 				// With only the loopback address, or none, the link falls back to 127.0.0.1.
-				if (returnValue == null) returnValue = "127.0.0.1";
+				if (serverUrl == null) serverUrl = "127.0.0.1";
 
 				// Port 80 is the HTTP default and is left out; any other text, even blank or
 				// non-numeric, is appended exactly as typed.
-				if (webPort.Text != "80") returnValue += ":" + webPort.Text;
+				if (webPort.Text != "80") serverUrl += ":" + webPort.Text;
 
-				returnValue = "http://" + returnValue + "/psp";
+				serverUrl = "http://" + serverUrl + "/psp";
 
 				// A blank VMAID adds no query string.
-				if (licenseVmaid.Text.Length > 0) returnValue += "?vmaid=" + licenseVmaid.Text;
+				if (licenseVmaid.Text.Length > 0) serverUrl += "?vmaid=" + licenseVmaid.Text;
 
-				return returnValue;
+				return serverUrl;
 			}
 		}
 
@@ -1667,11 +1667,11 @@ namespace IXRANEX.Configuration.UI
 		private bool Apply()
 		{
 			// Nothing is written unless every section validates.
-			bool returnValue = IsValid();
+			bool valid = IsValid();
 
-			if (returnValue) SaveConfigurations();
+			if (valid) SaveConfigurations();
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
@@ -1684,15 +1684,15 @@ namespace IXRANEX.Configuration.UI
 			// The rules are: during loading nothing is editable; a black control holds the
 			// client's own value and is editable; any other color, such as blue for inherited
 			// defaults, asks the user, and a Yes turns the control black.
-			bool returnValue = !populatingClients;
+			bool canEdit = !populatingClients;
 
-			if (returnValue)
+			if (canEdit)
 			{
-				returnValue = control.ForeColor == Color.Black;
-				if (!returnValue) returnValue = CanOverride(control);
+				canEdit = control.ForeColor == Color.Black;
+				if (!canEdit) canEdit = CanOverride(control);
 			}
 
-			return returnValue;
+			return canEdit;
 		}
 
 		/// <summary>
@@ -1704,10 +1704,10 @@ namespace IXRANEX.Configuration.UI
 		{
 			// After a Yes the control is black, so later keys pass without asking again and
 			// ControlHasValue saves the value as this client's own.
-			bool returnValue = MessageBox.Show("The current value is defaulted for all clients.\r\nchanging this value will override it for " + currentClient.Text + " clients.  Are you sure you want to override the default?", "Override Default", MessageBoxButtons.YesNo) == DialogResult.Yes;
-			if (returnValue) control.ForeColor = Color.Black;
+			bool canOverride = MessageBox.Show("The current value is defaulted for all clients.\r\nchanging this value will override it for " + currentClient.Text + " clients.  Are you sure you want to override the default?", "Override Default", MessageBoxButtons.YesNo) == DialogResult.Yes;
+			if (canOverride) control.ForeColor = Color.Black;
 
-			return returnValue;
+			return canOverride;
 		}
 
 		/// <summary>
@@ -1940,16 +1940,16 @@ namespace IXRANEX.Configuration.UI
 			// the folder is missing or has no subfolders, and in both cases the template list
 			// keeps its current items.
 			string templatePath = settingsManager.Translator.TranslateValue(clientTemplateRoot.Text);
-			bool returnValue = Directory.Exists(templatePath);
+			bool found = Directory.Exists(templatePath);
 
-			if (returnValue)
+			if (found)
 			{
 				DirectoryInfo templateFolder = new DirectoryInfo(templatePath);
 				DirectoryInfo[] folders = templateFolder.GetDirectories();
 
-				returnValue = folders.Length > 0;
+				found = folders.Length > 0;
 
-				if (returnValue)
+				if (found)
 				{
 					// Template names are the subfolder names, and the list is rebuilt only after
 					// at least one is found.
@@ -1962,7 +1962,7 @@ namespace IXRANEX.Configuration.UI
 				}
 			}
 
-			return returnValue;
+			return found;
 		}
 
 		/// <summary>
@@ -2070,20 +2070,20 @@ namespace IXRANEX.Configuration.UI
 		/// </summary>
 		private void RestoreOriginal()
 		{
-			bool returnValue = MessageBox.Show("This will restore all settings to their initial values when the product was installed.  Are you sure you wish to continue?", "Restore Original Configuration?", MessageBoxButtons.YesNo) == DialogResult.Yes;
+			bool proceed = MessageBox.Show("This will restore all settings to their initial values when the product was installed.  Are you sure you wish to continue?", "Restore Original Configuration?", MessageBoxButtons.YesNo) == DialogResult.Yes;
 
-			if (returnValue)
+			if (proceed)
 			{
 				// The installed copy is the configuration path plus .initial; if it is missing,
 				// nothing is deleted.
-				returnValue = File.Exists(assemblyFile + ".VMConfig.initial");
-				if (!returnValue)
+				proceed = File.Exists(assemblyFile + ".VMConfig.initial");
+				if (!proceed)
 				{
 					MessageBox.Show("The initial configuration file cannot be found.  The original configuration cannot be restored.", "Restore Failed.");
 				}
 			}
 
-			if (returnValue)
+			if (proceed)
 			{
 				// The current file is deleted first because File.Copy without overwrite fails when
 				// the target already exists.
@@ -2276,11 +2276,11 @@ namespace IXRANEX.Configuration.UI
 		{
 			// Each validator call sits before the &&, so every section runs and queues its
 			// messages even after an earlier section fails.
-			bool returnValue = IsValidGeneral();
+			bool valid = IsValidGeneral();
 
-			returnValue = IsValidDirectories() && returnValue;
-			returnValue = IsValidAuthorization() && returnValue;
-			returnValue = IsValidClients() && returnValue;
+			valid = IsValidDirectories() && valid;
+			valid = IsValidAuthorization() && valid;
+			valid = IsValidClients() && valid;
 
 			// Build error message.
 			StringBuilder errorOutput = new StringBuilder(100);
@@ -2289,9 +2289,9 @@ namespace IXRANEX.Configuration.UI
 			{
 				errorOutput.Append(" - " + (string)errorMessages.Dequeue() + "\r\n");
 			}
-			if (!returnValue) MessageBox.Show("The values could not be saved because some values are invalid.  Please look over the messages below and correct any appropriate values:\r\n\r\n " + errorOutput.ToString(), "Invalid Values");
+			if (!valid) MessageBox.Show("The values could not be saved because some values are invalid.  Please look over the messages below and correct any appropriate values:\r\n\r\n " + errorOutput.ToString(), "Invalid Values");
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
@@ -2333,30 +2333,30 @@ namespace IXRANEX.Configuration.UI
 		{
 			// The client name is always required; the user-agent keyword is required for every
 			// client except Default, whose keyword box is disabled.
-			bool returnValue = ValidateValue("Client Name", clientName.Text);
-			if (currentClientName != "Default") returnValue = ValidateValue("User-Agent Keyword", clientUserAgentKeyword.Text, false) && returnValue;
+			bool valid = ValidateValue("Client Name", clientName.Text);
+			if (currentClientName != "Default") valid = ValidateValue("User-Agent Keyword", clientUserAgentKeyword.Text, false) && valid;
 			// Blue marks a value inherited from Default. Each check below passes without a message
 			// when its own control is blue; otherwise width and the other numbers may be blank but
 			// must convert to Int32.
-			returnValue = (clientWidth.ForeColor == Color.Blue || ValidateValue("Width", clientWidth.Text, true, typeof(int))) && returnValue;
-			returnValue = (clientHeight.ForeColor == Color.Blue || ValidateValue("Height", clientHeight.Text, true, typeof(int))) && returnValue;
+			valid = (clientWidth.ForeColor == Color.Blue || ValidateValue("Width", clientWidth.Text, true, typeof(int))) && valid;
+			valid = (clientHeight.ForeColor == Color.Blue || ValidateValue("Height", clientHeight.Text, true, typeof(int))) && valid;
 
 			// The template folder is translated, must be non-blank and must exist as a folder.
-			returnValue = (clientTemplateRoot.ForeColor == Color.Blue || ValidateFSOValue("Template Folder", clientTemplateRoot.Text, false, true, false, true)) && returnValue;
-			returnValue = (clientDirectoryMaxPerPage.ForeColor == Color.Blue || ValidateValue("Max Folders Per Page", clientDirectoryMaxPerPage.Text, true, typeof(int))) && returnValue;
-			returnValue = (clientFileMaxPerPage.ForeColor == Color.Blue || ValidateValue("Max Files Per Page", clientFileMaxPerPage.Text, true, typeof(int))) && returnValue;
+			valid = (clientTemplateRoot.ForeColor == Color.Blue || ValidateFSOValue("Template Folder", clientTemplateRoot.Text, false, true, false, true)) && valid;
+			valid = (clientDirectoryMaxPerPage.ForeColor == Color.Blue || ValidateValue("Max Folders Per Page", clientDirectoryMaxPerPage.Text, true, typeof(int))) && valid;
+			valid = (clientFileMaxPerPage.ForeColor == Color.Blue || ValidateValue("Max Files Per Page", clientFileMaxPerPage.Text, true, typeof(int))) && valid;
 
-			returnValue = (clientFBAudioImageTypes.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientFBAudioImageTypes.Text, false)) && returnValue;
+			valid = (clientFBAudioImageTypes.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientFBAudioImageTypes.Text, false)) && valid;
 			// This value comes from Checked, so it always converts to a valid Boolean.
-			returnValue = (clientEnableFolderCounts.ForeColor == Color.Blue || ValidateValue("Enable File Counts", clientEnableFolderCounts.Checked.ToString(), true, typeof(bool))) && returnValue;
-			returnValue = (clientPhotoFileTypes.ForeColor == Color.Blue || ValidateValue("Photo File Types", clientPhotoFileTypes.Text, false)) && returnValue;
-			returnValue = (clientAudioFileTypes.ForeColor == Color.Blue || ValidateValue("Audio File Types", clientAudioFileTypes.Text, false)) && returnValue;
-			returnValue = (clientVideoFileTypes.ForeColor == Color.Blue || ValidateValue("Video File Types", clientVideoFileTypes.Text, false)) && returnValue;
-			returnValue = (clientPhotoImageTypes.ForeColor == Color.Blue || ValidateValue("Photo Image File Types", clientPhotoImageTypes.Text, false)) && returnValue;
-			returnValue = (clientAudioImageTypes.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientAudioImageTypes.Text, false)) && returnValue;
-			returnValue = (clientVideoImageTypes.ForeColor == Color.Blue || ValidateValue("Video Image File Types", clientVideoImageTypes.Text, false)) && returnValue;
+			valid = (clientEnableFolderCounts.ForeColor == Color.Blue || ValidateValue("Enable File Counts", clientEnableFolderCounts.Checked.ToString(), true, typeof(bool))) && valid;
+			valid = (clientPhotoFileTypes.ForeColor == Color.Blue || ValidateValue("Photo File Types", clientPhotoFileTypes.Text, false)) && valid;
+			valid = (clientAudioFileTypes.ForeColor == Color.Blue || ValidateValue("Audio File Types", clientAudioFileTypes.Text, false)) && valid;
+			valid = (clientVideoFileTypes.ForeColor == Color.Blue || ValidateValue("Video File Types", clientVideoFileTypes.Text, false)) && valid;
+			valid = (clientPhotoImageTypes.ForeColor == Color.Blue || ValidateValue("Photo Image File Types", clientPhotoImageTypes.Text, false)) && valid;
+			valid = (clientAudioImageTypes.ForeColor == Color.Blue || ValidateValue("Audio Image File Types", clientAudioImageTypes.Text, false)) && valid;
+			valid = (clientVideoImageTypes.ForeColor == Color.Blue || ValidateValue("Video Image File Types", clientVideoImageTypes.Text, false)) && valid;
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
@@ -2366,10 +2366,10 @@ namespace IXRANEX.Configuration.UI
 		private bool IsValidDirectories()
 		{
 			// Both standard directories are translated, required and must exist as folders.
-			bool returnValue = ValidateFSOValue("Web Root Directory", standardDirsWwwRoot.Text, false, true, false, true);
-			returnValue = ValidateFSOValue("Error Directory", standardDirsErrorDir.Text, false, true, false, true) && returnValue;
+			bool valid = ValidateFSOValue("Web Root Directory", standardDirsWwwRoot.Text, false, true, false, true);
+			valid = ValidateFSOValue("Error Directory", standardDirsErrorDir.Text, false, true, false, true) && valid;
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
@@ -2380,15 +2380,15 @@ namespace IXRANEX.Configuration.UI
 		{
 			// Port must be an Int32 from 1 to 65535: 70000 fails the range check and 80a fails the
 			// conversion.
-			bool returnValue = ValidateValue("Port", webPort.Text, false, typeof(int), 1, 65535);
-			returnValue = ValidateValue("Default Content Type", defaultContentType.Text, false) && returnValue;
+			bool valid = ValidateValue("Port", webPort.Text, false, typeof(int), 1, 65535);
+			valid = ValidateValue("Default Content Type", defaultContentType.Text, false) && valid;
 			// Chunk size must be from 1 to 999999, which matches the box's six-character limit.
-			returnValue = ValidateValue("Chunk Size", responseChunkSize.Text, false, typeof(int), 1, 999999) && returnValue;
+			valid = ValidateValue("Chunk Size", responseChunkSize.Text, false, typeof(int), 1, 999999) && valid;
 			// The log file itself need not exist, but with parent set its containing folder must;
 			// C:\logs\server.log passes when C:\logs exists.
-			returnValue = ValidateFSOValue("Log File", debugLogFile.Text, true, true, false, true, true) && returnValue;
+			valid = ValidateFSOValue("Log File", debugLogFile.Text, true, true, false, true, true) && valid;
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
@@ -2464,9 +2464,9 @@ namespace IXRANEX.Configuration.UI
 			if (translate) value = settingsManager.Translator.TranslateValue(value);
 
 			// A blank value fails here with its own message, and no existence check follows.
-			bool returnValue = ValidateValue(name, value);
+			bool valid = ValidateValue(name, value);
 
-			if (returnValue)
+			if (valid)
 			{
 				bool exists = false;
 				// With parent set, the folder above the value is checked; otherwise file or folder
@@ -2476,11 +2476,11 @@ namespace IXRANEX.Configuration.UI
 				else exists = Directory.Exists(value);
 
 				// Without mustExist, a missing path still passes.
-				returnValue = exists || !mustExist;
-				if (!returnValue) errorMessages.Enqueue("The " + name + " path \"" + value + "\" does not exist.");
+				valid = exists || !mustExist;
+				if (!valid) errorMessages.Enqueue("The " + name + " path \"" + value + "\" does not exist.");
 			}
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
@@ -2536,11 +2536,11 @@ namespace IXRANEX.Configuration.UI
 			// Blank means null or only whitespace. A blank value fails unless canBeNull is set,
 			// and blank values skip the type and range checks.
 			bool isBlank = value == null || value.Trim().Length == 0;
-			bool returnValue = !isBlank || canBeNull;
-			if (!returnValue) errorMessages.Enqueue(name + " cannot be blank.");
+			bool valid = !isBlank || canBeNull;
+			if (!valid) errorMessages.Enqueue(name + " cannot be blank.");
 
 			object convertedValue = null;
-			if (returnValue && !isBlank && valueType != null)
+			if (valid && !isBlank && valueType != null)
 			{
 				// Check the type.
 				try
@@ -2552,32 +2552,32 @@ namespace IXRANEX.Configuration.UI
 				}
 				catch
 				{
-					returnValue = false;
+					valid = false;
 				}
-				if (!returnValue) errorMessages.Enqueue("The value of " + name + " is incorrect.  A " + valueType.Name + " was expected.");
+				if (!valid) errorMessages.Enqueue("The value of " + name + " is incorrect.  A " + valueType.Name + " was expected.");
 			}
 
 			// The range check applies only when maxValue is positive, so passing 0 and 0 turns it
 			// off.
-			if (returnValue && !isBlank && valueType != null && maxValue > 0)
+			if (valid && !isBlank && valueType != null && maxValue > 0)
 			{
 				// Check the range.
 				if (valueType.Name == "Int32")
 				{
 					// Int32 values compare numerically and inclusively: with 1 and 65535, both 1
 					// and 65535 pass and 0 fails.
-					returnValue = (int)convertedValue >= minValue && (int)convertedValue <= maxValue;
-					if (!returnValue) errorMessages.Enqueue(name + " must be between " + minValue + " and " + maxValue + ".");
+					valid = (int)convertedValue >= minValue && (int)convertedValue <= maxValue;
+					if (!valid) errorMessages.Enqueue(name + " must be between " + minValue + " and " + maxValue + ".");
 				}
 				else
 				{
 					// Other types compare the length of the converted text, also inclusively.
-					returnValue = convertedValue.ToString().Length >= minValue && convertedValue.ToString().Length <= maxValue;
-					if (!returnValue) errorMessages.Enqueue(name + " must be between " + minValue + " and " + maxValue + " characters long.");
+					valid = convertedValue.ToString().Length >= minValue && convertedValue.ToString().Length <= maxValue;
+					if (!valid) errorMessages.Enqueue(name + " must be between " + minValue + " and " + maxValue + " characters long.");
 				}
 			}
 
-			return returnValue;
+			return valid;
 		}
 
 		/// <summary>
